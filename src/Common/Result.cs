@@ -29,6 +29,14 @@ namespace LORLENO.Public.Common
         }
 
         /// <summary>
+        /// 只给出结果
+        /// </summary>
+        public Result(bool ret)
+        {
+            this.Ret = ret;
+        }
+
+        /// <summary>
         /// 给出结果和消息
         /// </summary>
         public Result(bool ret, string msg)

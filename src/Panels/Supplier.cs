@@ -7,15 +7,12 @@ using DevExpress.XtraGrid;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using LORLENO.Public.Common;
 using LORLENO.Public.Forms;
 using LORLENO.Public.Data;
-using LORLENO.Public.Entity;
 
 namespace LORLENO.Public.Panels
 {

@@ -1,0 +1,226 @@
+// Stand-in for the DevExpress WinForms suite (XtraEditors.Repository): the settings objects
+// ("repository items") of the editors. An editor's Properties is one of these; a grid column's
+// ColumnEdit is one too, and the grid's in-place editor shares it as its Properties.
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Windows.Forms;
+using DevExpress.Utils;
+using DevExpress.XtraEditors.Controls;
+
+namespace DevExpress.XtraEditors.Repository
+{
+    public class RepositoryItem : Component, ISupportInitialize
+    {
+        private bool readOnly;
+        private int initCount;
+
+        public RepositoryItem()
+        {
+            Appearance.Changed += delegate { OnPropertiesChanged(); };
+        }
+
+        /// <summary>Raised when the editor (its text box or one of its buttons) is clicked.</summary>
+        public event EventHandler Click;
+
+        /// <summary>Raised when a setting that the editors show changes.</summary>
+        internal event EventHandler PropertiesChanged;
+
+        public string Name { get; set; } = "";
+        public bool AutoHeight { get; set; } = true;
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public FormatInfo DisplayFormat { get; } = new FormatInfo();
+
+        public bool ReadOnly
+        {
+            get { return readOnly; }
+            set { readOnly = value; OnPropertiesChanged(); }
+        }
+
+        public void BeginInit()
+        {
+            initCount++;
+        }
+
+        public void EndInit()
+        {
+            if (initCount > 0)
+                initCount--;
+            OnPropertiesChanged();
+        }
+
+        internal void RaiseClick(object sender)
+        {
+            if (Click != null)
+                Click(sender, EventArgs.Empty);
+        }
+
+        internal void OnPropertiesChanged()
+        {
+            if (initCount == 0 && PropertiesChanged != null)
+                PropertiesChanged(this, EventArgs.Empty);
+        }
+
+        /// <summary>Creates an editor control whose Properties is this item (null when none).</summary>
+        public virtual TextEdit CreateEditor()
+        {
+            return null;
+        }
+    }
+
+    public class RepositoryItemTextEdit : RepositoryItem
+    {
+        private string nullValuePrompt = "";
+
+        public string NullValuePrompt
+        {
+            get { return nullValuePrompt; }
+            set { nullValuePrompt = value ?? ""; OnPropertiesChanged(); }
+        }
+
+        public override TextEdit CreateEditor()
+        {
+            return new TextEdit(this);
+        }
+    }
+
+    public class RepositoryItemButtonEdit : RepositoryItemTextEdit
+    {
+        private TextEditStyles textEditStyle;
+
+        public RepositoryItemButtonEdit()
+        {
+            Buttons = new EditorButtonCollection(this);
+            if (DefaultButtonKind.HasValue)
+                Buttons.Add(new EditorButton(DefaultButtonKind.Value) { AutoCreated = true });
+        }
+
+        /// <summary>Raised for every press of one of the editor's buttons.</summary>
+        public event ButtonPressedEventHandler ButtonClick;
+
+        public EditorButtonCollection Buttons { get; private set; }
+
+        public TextEditStyles TextEditStyle
+        {
+            get { return textEditStyle; }
+            set { textEditStyle = value; OnPropertiesChanged(); }
+        }
+
+        protected virtual ButtonPredefines? DefaultButtonKind
+        {
+            get { return ButtonPredefines.Ellipsis; }
+        }
+
+        internal void RaiseButtonClick(object sender, ButtonPressedEventArgs e)
+        {
+            if (ButtonClick != null)
+                ButtonClick(sender, e);
+        }
+
+        public override TextEdit CreateEditor()
+        {
+            return new ButtonEdit(this);
+        }
+    }
+
+    public class RepositoryItemPopupBase : RepositoryItemButtonEdit
+    {
+        /// <summary>Raised before the popup shows; setting Cancel keeps it closed.</summary>
+        public event CancelEventHandler QueryPopUp;
+
+        /// <summary>Raised when the popup closes.</summary>
+        public event CloseUpEventHandler CloseUp;
+
+        public bool CloseOnOuterMouseClick { get; set; } = true;
+
+        /// <summary>Index of the button that opens the popup (clamped to the existing buttons).</summary>
+        public int ActionButtonIndex { get; set; }
+
+        protected override ButtonPredefines? DefaultButtonKind
+        {
+            get { return ButtonPredefines.Combo; }
+        }
+
+        internal void RaiseQueryPopUp(object sender, CancelEventArgs e)
+        {
+            if (QueryPopUp != null)
+                QueryPopUp(sender, e);
+        }
+
+        internal void RaiseCloseUp(object sender, CloseUpEventArgs e)
+        {
+            if (CloseUp != null)
+                CloseUp(sender, e);
+        }
+    }
+
+    public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
+    {
+        public PopupContainerControl PopupControl { get; set; }
+
+        public override TextEdit CreateEditor()
+        {
+            return new PopupContainerEdit(this);
+        }
+    }
+
+    public class RepositoryItemComboBox : RepositoryItemPopupBase
+    {
+        public RepositoryItemComboBox()
+        {
+            Items = new ComboBoxItemCollection(this);
+        }
+
+        public ComboBoxItemCollection Items { get; private set; }
+
+        public override TextEdit CreateEditor()
+        {
+            return new ComboBoxEdit(this);
+        }
+    }
+
+    public class RepositoryItemDateEdit : RepositoryItemPopupBase
+    {
+        public override TextEdit CreateEditor()
+        {
+            return new DateEdit(this);
+        }
+    }
+
+    public class RepositoryItemCalcEdit : RepositoryItemPopupBase
+    {
+        protected override ButtonPredefines? DefaultButtonKind
+        {
+            get { return null; }
+        }
+
+        public override TextEdit CreateEditor()
+        {
+            return new CalcEdit(this);
+        }
+    }
+
+    /// <summary>Check box settings: the values stored for checked and unchecked.</summary>
+    public class RepositoryItemCheckEdit : RepositoryItem
+    {
+        public CheckStyles CheckStyle { get; set; }
+        public object ValueChecked { get; set; } = true;
+        public object ValueUnchecked { get; set; } = false;
+        public string DisplayValueChecked { get; set; } = "";
+        public string DisplayValueUnchecked { get; set; } = "";
+        public string DisplayValueGrayed { get; set; } = "";
+        public string Caption { get; set; } = "";
+    }
+
+    public class RepositoryItemCollection : Collection<RepositoryItem>
+    {
+        public void AddRange(RepositoryItem[] items)
+        {
+            foreach (RepositoryItem i in items)
+            {
+                if (!Contains(i))
+                    Add(i);
+            }
+        }
+    }
+}

@@ -1,0 +1,274 @@
+// Stand-in for the DevExpress WinForms suite (XtraGrid): the grid control. It hosts a
+// DataGridView for its main view and, when its level tree has a node, a second DataGridView below
+// that shows the focused row's child rows of the node's relation.
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Data;
+using System.Windows.Forms;
+using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Grid;
+
+namespace DevExpress.XtraGrid
+{
+    public class GridControl : Control, ISupportInitialize
+    {
+        public const int InvalidRowHandle = int.MinValue;
+
+        private readonly DataGridView mainGrid;
+        private DataGridView detailGrid;
+        private Splitter detailSplitter;
+        private BaseView mainView;
+        private BaseView focusedView;
+        private GridView detailView;
+        private object dataSource;
+        private int initCount;
+
+        public GridControl()
+        {
+            Views = new ViewCollection(this);
+            LevelTree = new GridLevelNode();
+            RepositoryItems = new RepositoryItemCollection();
+            mainGrid = CreateGrid("mainGrid");
+            mainGrid.Dock = DockStyle.Fill;
+            Controls.Add(mainGrid);
+        }
+
+        public object DataSource
+        {
+            get { return dataSource; }
+            set { dataSource = value; RefreshDataSource(); }
+        }
+
+        public BaseView MainView
+        {
+            get { return mainView; }
+            set
+            {
+                mainView = value;
+                if (value != null)
+                {
+                    value.GridControl = this;
+                    if (!Views.Contains(value))
+                        Views.Insert(0, value);
+                }
+                RefreshDataSource();
+            }
+        }
+
+        /// <summary>All views of the grid; the main view is the first.</summary>
+        public ViewCollection Views { get; private set; }
+
+        public ViewCollection ViewCollection
+        {
+            get { return Views; }
+        }
+
+        /// <summary>The view that last had the focus (the main view at first).</summary>
+        public BaseView FocusedView
+        {
+            get { return focusedView ?? MainView; }
+            set { focusedView = value; }
+        }
+
+        public GridLevelNode LevelTree { get; private set; }
+
+        public RepositoryItemCollection RepositoryItems { get; private set; }
+
+        /// <summary>The grid that shows the main view.</summary>
+        public DataGridView MainGrid
+        {
+            get { return mainGrid; }
+        }
+
+        /// <summary>The grid that shows the detail level (null without a level node).</summary>
+        public DataGridView DetailGrid
+        {
+            get { return detailGrid; }
+        }
+
+        public void BeginInit()
+        {
+            initCount++;
+        }
+
+        public void EndInit()
+        {
+            if (initCount > 0)
+                initCount--;
+            RefreshDataSource();
+        }
+
+        /// <summary>Acts as a double click on the focused row of the main view.</summary>
+        public void PerformDoubleClick()
+        {
+            RaiseDoubleClick(MainView as GridView);
+        }
+
+        internal void RaiseDoubleClick(GridView view)
+        {
+            if (view != null)
+                view.RaiseDoubleClick();
+            OnDoubleClick(EventArgs.Empty);
+        }
+
+        /// <summary>Binds the main view to DataSource and sets up the detail level.</summary>
+        public void RefreshDataSource()
+        {
+            if (initCount > 0)
+                return;
+            GridView main = MainView as GridView;
+            if (main == null && Views.Count > 0)
+                main = Views[0] as GridView;
+            if (main == null)
+                return;
+            main.Attach(mainGrid, ToDataView(dataSource));
+
+            GridLevelNode node = null;
+            foreach (GridLevelNode n in LevelTree.Nodes)
+            {
+                if (n.LevelTemplate is GridView)
+                {
+                    node = n;
+                    break;
+                }
+            }
+            detailView = node == null ? null : (GridView)node.LevelTemplate;
+            if (detailView != null && detailGrid == null)
+            {
+                detailGrid = CreateGrid("detailGrid");
+                detailGrid.Dock = DockStyle.Bottom;
+                detailGrid.Height = Math.Max(60, Height / 3);
+                detailSplitter = new Splitter();
+                detailSplitter.Dock = DockStyle.Bottom;
+                Controls.Add(detailSplitter);
+                Controls.Add(detailGrid);
+                mainGrid.BringToFront();
+            }
+            if (detailView != null)
+            {
+                detailView.GridControl = this;
+                UpdateDetail();
+            }
+        }
+
+        /// <summary>Shows the focused main row's child rows in the detail view.</summary>
+        internal void UpdateDetail()
+        {
+            GridView main = MainView as GridView;
+            if (detailView == null || main == null || detailGrid == null)
+                return;
+            DataView child = null;
+            DataRowView row = main.GetRow(main.FocusedRowHandle) as DataRowView;
+            GridLevelNode node = null;
+            foreach (GridLevelNode n in LevelTree.Nodes)
+            {
+                if (n.LevelTemplate == detailView)
+                    node = n;
+            }
+            if (row != null && node != null)
+            {
+                DataRelation rel = row.Row.Table.ChildRelations[node.RelationName];
+                if (rel != null)
+                    child = row.CreateChildView(rel);
+            }
+            detailView.Attach(detailGrid, child);
+        }
+
+        private static DataView ToDataView(object source)
+        {
+            if (source is DataView)
+                return (DataView)source;
+            if (source is DataTable)
+                return new DataView((DataTable)source);
+            DataSet ds = source as DataSet;
+            if (ds != null && ds.Tables.Count > 0)
+                return new DataView(ds.Tables[0]);
+            return null;
+        }
+
+        private DataGridView CreateGrid(string name)
+        {
+            DataGridView g = new DataGridView();
+            g.Name = name;
+            g.VirtualMode = true;
+            g.AutoGenerateColumns = false;
+            g.AllowUserToAddRows = false;
+            g.AllowUserToDeleteRows = false;
+            g.AllowUserToOrderColumns = true;
+            g.AllowUserToResizeRows = false;
+            g.MultiSelect = false;
+            g.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            g.RowHeadersWidth = 24;
+            g.BackgroundColor = System.Drawing.SystemColors.Window;
+            g.Enter += delegate
+            {
+                GridView v = g.Tag as GridView;
+                if (v != null)
+                    focusedView = v;
+            };
+            return g;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                foreach (BaseView v in Views)
+                    v.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+    }
+
+    public class ViewCollection : Collection<BaseView>
+    {
+        private readonly GridControl owner;
+
+        internal ViewCollection(GridControl owner)
+        {
+            this.owner = owner;
+        }
+
+        public void AddRange(BaseView[] views)
+        {
+            foreach (BaseView v in views)
+            {
+                if (!Contains(v))
+                    Add(v);
+            }
+        }
+
+        protected override void InsertItem(int index, BaseView item)
+        {
+            item.GridControl = owner;
+            base.InsertItem(index, item);
+        }
+    }
+
+    /// <summary>
+    /// A level of the grid: the detail view (LevelTemplate) shown for the rows of the named
+    /// relation. The grid's LevelTree is the root node.
+    /// </summary>
+    public class GridLevelNode
+    {
+        public GridLevelNode()
+        {
+            Nodes = new GridLevelNodeCollection();
+        }
+
+        public string RelationName { get; set; } = "";
+        public BaseView LevelTemplate { get; set; }
+        public GridLevelNodeCollection Nodes { get; private set; }
+    }
+
+    public class GridLevelNodeCollection : Collection<GridLevelNode>
+    {
+        public void AddRange(GridLevelNode[] nodes)
+        {
+            foreach (GridLevelNode n in nodes)
+                Add(n);
+        }
+    }
+}
