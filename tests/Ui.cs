@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace LORLENO.Public.Tests
+{
+    /// <summary>Helpers for the tests' modal windows.</summary>
+    static class Ui
+    {
+        /// <summary>Runs show (which opens a modal form); a timer hands the first open form that
+        /// matches to handle, which must close it.</summary>
+        public static void Modal(Func<Form, bool> match, Action<Form> handle, Action show)
+        {
+            Exception error = null;
+            bool seen = false;
+            Timer timer = new Timer();
+            timer.Interval = 100;
+            timer.Tick += (s, e) =>
+            {
+                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(match);
+                if (f == null)
+                    return;
+                timer.Stop();
+                seen = true;
+                try
+                {
+                    handle(f);
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                    f.Close();
+                }
+            };
+            timer.Start();
+            show();
+            timer.Dispose();
+            Assert.True(seen, "the dialog was not shown");
+            if (error != null)
+                throw error;
+        }
+
+        /// <summary>Runs show, closes the message box it opens and returns the box's text.</summary>
+        public static string Message(Action show)
+        {
+            string text = null;
+            Modal(f => f.Name == "XtraMessageBoxForm", f =>
+            {
+                text = f.Controls["message"].Text;
+                f.Close();
+            }, show);
+            return text;
+        }
+    }
+}
