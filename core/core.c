@@ -8,7 +8,8 @@
  * GetVersion and GetHardwareID write at most 16 characters plus the terminator, which fits
  * even a StringBuilder of default capacity.
  *
- * The E forms take the data source ("host", "host,port" or "host:port"; port 1433 by default),
+ * The E forms take the data source as a connection string writes it ("host", "host,port",
+ * "host:port", "tcp:" allowed; port 1433 by default; ".", "(local)" and localhost are 127.0.0.1),
  * the SQL login and its password. The L and P forms stand for the local server reached with
  * Windows authentication, which Linux lacks: they take the server and login from the
  * environment variables LORLENO_SERVER (default 127.0.0.1), LORLENO_USER and LORLENO_PASSWORD.
@@ -77,7 +78,7 @@ static int start(void)
     return 1;
 }
 
-/* Long status, written to the caller's buffer when there is one. */
+/* Writes text into the buffer the caller sized. */
 static long put_text(char *buf, const char *text)
 {
     if (!buf)
@@ -180,28 +181,34 @@ static char *read_data(const char *name)
     return text;
 }
 
+/* Copies s[0..n) without surrounding white space. */
+static void trim_copy(char *out, size_t size, const char *s, size_t n)
+{
+    while (n > 0 && isspace((unsigned char)*s))
+        s++, n--;
+    while (n > 0 && isspace((unsigned char)s[n - 1]))
+        n--;
+    snprintf(out, size, "%.*s", (int)n, s);
+}
+
 static DBPROCESS *connect_to(const char *source, const char *user, const char *password, long *status)
 {
-    char server[512];
+    char host[256], port[32] = "1433", server[300];
     const char *s = source ? source : "";
     while (isspace((unsigned char)*s))
         s++;
-    snprintf(server, sizeof server, "%s", *s ? s : "127.0.0.1");
-    size_t n = strlen(server);
-    while (n > 0 && isspace((unsigned char)server[n - 1]))
-        server[--n] = 0;
-    char *comma = strchr(server, ',');
-    if (comma)
-        *comma = ':';
-    char *port = strchr(server, ':');
-    char host[512];
-    snprintf(host, sizeof host, "%.*s", port ? (int)(port - server) : (int)n, server);
-    if (!strcmp(host, ".") || !strcasecmp(host, "(local)") || !strcasecmp(host, "localhost"))
+    if (!strncasecmp(s, "tcp:", 4))
+        s += 4;
+    const char *sep = strpbrk(s, ",:");
+    trim_copy(host, sizeof host, s, sep ? (size_t)(sep - s) : strlen(s));
+    if (sep)
+        trim_copy(port, sizeof port, sep + 1, strlen(sep + 1));
+    if (!*host || !strcmp(host, ".") || !strcasecmp(host, "(local)") || !strcasecmp(host, "localhost"))
         strcpy(host, "127.0.0.1");
-    if (port)
-        snprintf(server, sizeof server, "%s%s", host, port);
-    else if (!strchr(host, '\\'))
-        snprintf(server, sizeof server, "%s:1433", host);
+    if (strchr(host, '\\') && !sep)
+        snprintf(server, sizeof server, "%s", host); /* host\instance: FreeTDS asks the browser */
+    else
+        snprintf(server, sizeof server, "%s:%s", host, port);
     if (!start())
     {
         *status = CORE_EINIT;
@@ -317,7 +324,7 @@ static void collect_name(DBPROCESS *dbp, void *arg)
 static int empty_tables(DBPROCESS *dbp)
 {
     struct names list = { NULL, 0 };
-    int i, ok = run(dbp, "select name from sqlite_master where type = 'table'", collect_name, &list);
+    int i, ok = run(dbp, "select name from sys.tables", collect_name, &list);
     for (i = 0; i < list.count; i++)
     {
         char sql[256];

@@ -32,7 +32,7 @@ namespace LORLENO.Public.Tests
             madeDir = !Directory.Exists(dir);
             Directory.CreateDirectory(dir);
             file = Path.Combine(dir, Rn + ".repx");
-            string here = Path.GetDirectoryName(typeof(ReportTests).Assembly.Location);
+            string here = Path.GetDirectoryName(new Uri(typeof(ReportTests).Assembly.CodeBase).LocalPath);   // not the shadow copy
             File.Copy(Path.Combine(here, "Report", Rn + ".repx"), file, true);
             Environment.SetEnvironmentVariable("LORLENO_PRINT_DIR", printDir);
         }

@@ -1,6 +1,5 @@
 // Stand-in for the DevExpress WinForms suite (XtraBars): the ribbon form, ribbon pages, the dock
 // manager and the bars localizer.
-using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -13,68 +12,23 @@ namespace DevExpress.XtraBars.Ribbon
     {
     }
 
+    /// <summary>A page of a ribbon (its caption is Text).</summary>
     public class RibbonPage
     {
-        public RibbonPage()
-        {
-        }
-
-        public RibbonPage(string text)
-        {
-            Text = text;
-        }
-
-        public string Name { get; set; } = "";
         public string Text { get; set; } = "";
-        public bool Visible { get; set; } = true;
     }
 
     public class RibbonPageCollection : Collection<RibbonPage>
     {
-        public RibbonPage this[string text]
-        {
-            get
-            {
-                foreach (RibbonPage p in this)
-                {
-                    if (p.Text == text)
-                        return p;
-                }
-                return null;
-            }
-        }
-
-        public void AddRange(RibbonPage[] pages)
-        {
-            foreach (RibbonPage p in pages)
-                Add(p);
-        }
     }
 }
 
 namespace DevExpress.XtraBars.Docking
 {
     /// <summary>Keeps the dock panels of a form (its Form).</summary>
-    public class DockManager : Component, ISupportInitialize
+    public class DockManager : Component
     {
-        public DockManager()
-        {
-        }
-
-        public DockManager(IContainer container)
-        {
-            container.Add(this);
-        }
-
         public ContainerControl Form { get; set; }
-
-        public void BeginInit()
-        {
-        }
-
-        public void EndInit()
-        {
-        }
     }
 }
 

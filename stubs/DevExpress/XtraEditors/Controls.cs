@@ -154,12 +154,6 @@ namespace DevExpress.XtraEditors.Controls
         public string ToolTip { get; set; } = "";
         public object Tag { get; set; }
 
-        /// <summary>Position of the button in its collection, or -1.</summary>
-        public int Index
-        {
-            get { return Collection == null ? -1 : Collection.IndexOf(this); }
-        }
-
         private void Changed()
         {
             if (Collection != null)
@@ -278,35 +272,10 @@ namespace DevExpress.XtraEditors.Controls
 
     public class ComboBoxItemCollection : Collection<object>
     {
-        private readonly RepositoryItem owner;
-
-        internal ComboBoxItemCollection(RepositoryItem owner)
-        {
-            this.owner = owner;
-        }
-
         public void AddRange(object[] items)
         {
             foreach (object o in items)
                 Add(o);
-        }
-
-        protected override void InsertItem(int index, object item)
-        {
-            base.InsertItem(index, item);
-            owner.OnPropertiesChanged();
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            base.RemoveItem(index);
-            owner.OnPropertiesChanged();
-        }
-
-        protected override void ClearItems()
-        {
-            base.ClearItems();
-            owner.OnPropertiesChanged();
         }
     }
 

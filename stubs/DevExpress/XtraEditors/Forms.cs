@@ -103,13 +103,7 @@ namespace DevExpress.XtraEditors
             return Show(null, text, caption, buttons, icon, defaultButton);
         }
 
-        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons,
-            MessageBoxIcon icon)
-        {
-            return Show(owner, text, caption, buttons, icon, MessageBoxDefaultButton.Button1);
-        }
-
-        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons,
+        private static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons,
             MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
         {
             using (Form f = CreateForm(text, caption, buttons, icon, defaultButton))

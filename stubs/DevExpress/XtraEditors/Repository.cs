@@ -166,12 +166,7 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemComboBox : RepositoryItemPopupBase
     {
-        public RepositoryItemComboBox()
-        {
-            Items = new ComboBoxItemCollection(this);
-        }
-
-        public ComboBoxItemCollection Items { get; private set; }
+        public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
 
         public override TextEdit CreateEditor()
         {

@@ -182,9 +182,6 @@ namespace DevExpress.XtraGrid
                 return (DataView)source;
             if (source is DataTable)
                 return new DataView((DataTable)source);
-            DataSet ds = source as DataSet;
-            if (ds != null && ds.Tables.Count > 0)
-                return new DataView(ds.Tables[0]);
             return null;
         }
 

@@ -95,12 +95,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public GridOptionsCustomization OptionsCustomization { get; } = new GridOptionsCustomization();
         public GridOptionsDetail OptionsDetail { get; } = new GridOptionsDetail();
 
-        /// <summary>The DataView the view shows (null when unbound).</summary>
-        public DataView DataView
-        {
-            get { return data; }
-        }
-
         public int RowCount
         {
             get { return data == null ? 0 : data.Count; }
@@ -135,17 +129,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             return IsValidRowHandle(rowHandle) ? data[rowHandle] : null;
         }
 
-        public object GetFocusedRow()
-        {
-            return GetRow(focused);
-        }
-
-        public DataRow GetDataRow(int rowHandle)
-        {
-            DataRowView r = GetRow(rowHandle) as DataRowView;
-            return r == null ? null : r.Row;
-        }
-
         public object GetRowCellValue(int rowHandle, string fieldName)
         {
             DataRowView r = GetRow(rowHandle) as DataRowView;
@@ -154,32 +137,16 @@ namespace DevExpress.XtraGrid.Views.Grid
             return r[fieldName];
         }
 
-        public object GetRowCellValue(int rowHandle, GridColumn column)
-        {
-            return GetRowCellValue(rowHandle, column == null ? null : column.FieldName);
-        }
-
         public object GetFocusedRowCellValue(string fieldName)
         {
             return GetRowCellValue(focused, fieldName);
         }
 
-        public object GetFocusedRowCellValue(GridColumn column)
-        {
-            return GetRowCellValue(focused, column);
-        }
-
-        public string GetRowCellDisplayText(int rowHandle, string fieldName)
-        {
-            GridColumn c = Columns[fieldName];
-            object v = GetRowCellValue(rowHandle, fieldName);
-            return c == null ? Convert.ToString(v, CultureInfo.CurrentCulture) : c.DisplayFormat.GetDisplayText(v);
-        }
-
         /// <summary>Writes value into the row's field (converted to the column's type).</summary>
         public void SetRowCellValue(int rowHandle, string fieldName, object value)
         {
-            DataRow row = GetDataRow(rowHandle);
+            DataRowView r = GetRow(rowHandle) as DataRowView;
+            DataRow row = r == null ? null : r.Row;
             if (row == null || fieldName == null || !row.Table.Columns.Contains(fieldName))
                 return;
             DataColumn col = row.Table.Columns[fieldName];
@@ -198,19 +165,9 @@ namespace DevExpress.XtraGrid.Views.Grid
             row[fieldName] = value;
         }
 
-        public void SetRowCellValue(int rowHandle, GridColumn column, object value)
-        {
-            SetRowCellValue(rowHandle, column == null ? null : column.FieldName, value);
-        }
-
         public void SetFocusedRowCellValue(string fieldName, object value)
         {
             SetRowCellValue(focused, fieldName, value);
-        }
-
-        public void SetFocusedRowCellValue(GridColumn column, object value)
-        {
-            SetRowCellValue(focused, column, value);
         }
 
         /// <summary>
@@ -277,7 +234,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 return;
             activeEditor = null;
             if (post && edit.Text != editorText)
-                SetRowCellValue(editorRow, editorColumn, edit.EditValue);
+                SetRowCellValue(editorRow, editorColumn.FieldName, edit.EditValue);
             edit.KeyDown -= Editor_KeyDown;
             if (edit.Parent != null)
                 edit.Parent.Controls.Remove(edit);
@@ -389,7 +346,6 @@ namespace DevExpress.XtraGrid.Views.Grid
                 grid.DoubleClick += Grid_DoubleClick;
                 grid.ColumnDisplayIndexChanged += Grid_ColumnChanged;
                 grid.ColumnWidthChanged += Grid_ColumnChanged;
-                grid.ColumnHeaderMouseClick += Grid_ColumnHeaderMouseClick;
                 grid.Scroll += delegate { HideEditor(); };
             }
             if (data != view)
@@ -413,7 +369,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             grid.DoubleClick -= Grid_DoubleClick;
             grid.ColumnDisplayIndexChanged -= Grid_ColumnChanged;
             grid.ColumnWidthChanged -= Grid_ColumnChanged;
-            grid.ColumnHeaderMouseClick -= Grid_ColumnHeaderMouseClick;
         }
 
         internal override void OnLayoutChanged()
@@ -442,7 +397,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                     gc.Width = Math.Max(c.Width, 5);
                     gc.MinimumWidth = Math.Max(c.MinWidth, 5);
                     gc.ReadOnly = !OptionsBehavior.Editable || !c.OptionsColumn.AllowEdit || c.ColumnEdit != null;
-                    gc.SortMode = DataGridViewColumnSortMode.Programmatic;
+                    gc.SortMode = DataGridViewColumnSortMode.NotSortable;
                     gc.Tag = c;
                     c.GridIndex = grid.Columns.Add(gc);
                 }
@@ -558,18 +513,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
         }
 
-        private void Grid_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
-        {
-            GridColumn c = ColumnAt(e.ColumnIndex);
-            if (data == null || c == null || !data.Table.Columns.Contains(c.FieldName))
-                return;
-            bool asc = grid.Columns[e.ColumnIndex].HeaderCell.SortGlyphDirection != SortOrder.Ascending;
-            data.Sort = "[" + c.FieldName + "]" + (asc ? " ASC" : " DESC");
-            foreach (DataGridViewColumn dc in grid.Columns)
-                dc.HeaderCell.SortGlyphDirection = SortOrder.None;
-            grid.Columns[e.ColumnIndex].HeaderCell.SortGlyphDirection = asc ? SortOrder.Ascending : SortOrder.Descending;
-        }
-
         private void Data_ListChanged(object sender, ListChangedEventArgs e)
         {
             if (grid == null)
@@ -611,7 +554,6 @@ namespace DevExpress.XtraGrid.Columns
     public class OptionsColumn
     {
         public bool AllowEdit { get; set; } = true;
-        public bool ReadOnly { get; set; }
     }
 
     public class OptionsColumnFilter
@@ -720,11 +662,6 @@ namespace DevExpress.XtraGrid.Columns
                 }
                 return null;
             }
-        }
-
-        public GridColumn ColumnByFieldName(string fieldName)
-        {
-            return this[fieldName];
         }
 
         public void AddRange(GridColumn[] columns)

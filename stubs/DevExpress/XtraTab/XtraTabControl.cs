@@ -14,11 +14,6 @@ namespace DevExpress.XtraTab
         {
         }
 
-        public XtraTabPage(string text)
-            : base(text)
-        {
-        }
-
         /// <summary>Whether the page header shows a close button (Default: the control decides).</summary>
         public DefaultBoolean ShowCloseButton { get; set; } = DefaultBoolean.Default;
     }
@@ -48,42 +43,9 @@ namespace DevExpress.XtraTab
             owner.TabPages.Add(page);
         }
 
-        public XtraTabPage Add(string text)
-        {
-            XtraTabPage page = new XtraTabPage(text);
-            Add(page);
-            return page;
-        }
-
-        public void AddRange(XtraTabPage[] pages)
-        {
-            foreach (XtraTabPage p in pages)
-                Add(p);
-        }
-
         public void Remove(XtraTabPage page)
         {
             owner.TabPages.Remove(page);
-        }
-
-        public void RemoveAt(int index)
-        {
-            owner.TabPages.RemoveAt(index);
-        }
-
-        public bool Contains(XtraTabPage page)
-        {
-            return owner.TabPages.Contains(page);
-        }
-
-        public int IndexOf(XtraTabPage page)
-        {
-            return owner.TabPages.IndexOf(page);
-        }
-
-        public void Clear()
-        {
-            owner.TabPages.Clear();
         }
 
         public IEnumerator<XtraTabPage> GetEnumerator()
@@ -111,12 +73,6 @@ namespace DevExpress.XtraTab
         {
             get { return SelectedIndex; }
             set { SelectedIndex = value; }
-        }
-
-        public XtraTabPage SelectedTabPage
-        {
-            get { return SelectedTab as XtraTabPage; }
-            set { SelectedTab = value; }
         }
     }
 }

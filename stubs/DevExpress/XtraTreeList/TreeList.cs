@@ -162,16 +162,7 @@ namespace DevExpress.XtraTreeList
 
         public void ExpandAll()
         {
-            foreach (TreeListNode n in AllNodes())
-                n.expanded = true;
             view.ExpandAll();
-        }
-
-        public void CollapseAll()
-        {
-            foreach (TreeListNode n in AllNodes())
-                n.expanded = false;
-            view.CollapseAll();
         }
 
         /// <summary>Acts as a double click on the focused node.</summary>
@@ -271,12 +262,6 @@ namespace DevExpress.XtraTreeList.Columns
             set { visibleIndex = value < 0 ? -1 : value; Changed(); }
         }
 
-        /// <summary>Position of the column in its collection (the index of its node values).</summary>
-        public int AbsoluteIndex
-        {
-            get { return TreeList == null ? -1 : TreeList.Columns.IndexOf(this); }
-        }
-
         private void Changed()
         {
             if (TreeList != null)
@@ -306,11 +291,6 @@ namespace DevExpress.XtraTreeList.Columns
             }
         }
 
-        public TreeListColumn ColumnByFieldName(string fieldName)
-        {
-            return this[fieldName];
-        }
-
         public void AddRange(TreeListColumn[] columns)
         {
             foreach (TreeListColumn c in columns)
@@ -331,7 +311,6 @@ namespace DevExpress.XtraTreeList.Nodes
     public class TreeListNode
     {
         private readonly object[] values;
-        internal bool expanded;
 
         internal TreeListNode(TreeList tree, int id, object[] values)
         {
@@ -347,29 +326,6 @@ namespace DevExpress.XtraTreeList.Nodes
         public int Id { get; private set; }
         public TreeListNode ParentNode { get; internal set; }
         public TreeListNodes Nodes { get; private set; }
-        public bool HasChildren
-        {
-            get { return Nodes.Count > 0; }
-        }
-
-        public int Level
-        {
-            get { return ParentNode == null ? 0 : ParentNode.Level + 1; }
-        }
-
-        public bool Expanded
-        {
-            get { return expanded; }
-            set
-            {
-                expanded = value;
-                if (value)
-                    ViewNode.Expand();
-                else
-                    ViewNode.Collapse();
-            }
-        }
-
         internal TreeNode ViewNode { get; private set; }
 
         /// <summary>The value of a column given by FieldName, TreeListColumn or index; null if none.</summary>
@@ -377,21 +333,6 @@ namespace DevExpress.XtraTreeList.Nodes
         {
             int i = IndexOf(column);
             return i >= 0 && i < values.Length ? values[i] : null;
-        }
-
-        public void SetValue(object column, object value)
-        {
-            int i = IndexOf(column);
-            if (i >= 0 && i < values.Length)
-            {
-                values[i] = value;
-                UpdateText();
-            }
-        }
-
-        public string GetDisplayText(object column)
-        {
-            return Convert.ToString(GetValue(column));
         }
 
         private int IndexOf(object column)
@@ -438,11 +379,6 @@ namespace DevExpress.XtraTreeList.Nodes
             get { return list[index]; }
         }
 
-        public TreeListNode FirstNode
-        {
-            get { return list.Count == 0 ? null : list[0]; }
-        }
-
         public bool Contains(TreeListNode node)
         {
             return list.Contains(node);
@@ -454,15 +390,6 @@ namespace DevExpress.XtraTreeList.Nodes
             list.Add(node);
             node.UpdateText();
             tree.ViewNodes(owner).Add(node.ViewNode);
-        }
-
-        public void Remove(TreeListNode node)
-        {
-            if (list.Remove(node))
-            {
-                node.ViewNode.Remove();
-                tree.OnNodesRemoved();
-            }
         }
 
         public void Clear()

@@ -119,8 +119,6 @@ namespace DevExpress.XtraVerticalGrid
         {
             if (dataSource is DataView)
                 return ((DataView)dataSource).ToTable();
-            if (dataSource is DataSet && ((DataSet)dataSource).Tables.Count > 0)
-                return ((DataSet)dataSource).Tables[0];
             return dataSource as DataTable;
         }
 
