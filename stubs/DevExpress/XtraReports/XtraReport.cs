@@ -266,8 +266,9 @@ namespace DevExpress.XtraReports.UI
         /// <summary>Draws one page; used by the preview (on a bitmap) and by Print.</summary>
         public void DrawPage(Graphics g, ReportPage page)
         {
-            for (int i = 0; i < page.Texts.Count; i++)
-                g.DrawString(page.Texts[i], Font, Brushes.Black, page.Bounds[i]);
+            using (StringFormat f = new StringFormat(StringFormatFlags.LineLimit))   // wrap, whole lines only
+                for (int i = 0; i < page.Texts.Count; i++)
+                    g.DrawString(page.Texts[i], Font, Brushes.Black, page.Bounds[i], f);
         }
 
         /// <summary>A page as a white bitmap, one pixel per 1/100 inch.</summary>
