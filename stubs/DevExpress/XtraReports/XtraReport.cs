@@ -13,12 +13,12 @@
 //   </Report>
 // Units are 1/100 inch (one preview pixel). Band kinds: ReportHeader (once, first page), PageHeader
 // and PageFooter (every page), Detail (once per row of DataSource; once if there is no
-// DataSource), ReportFooter (once, after the last row). Every attribute but Text is optional.
+// DataSource), ReportFooter (once, after the last row). Sizes, positions and Type are optional.
 // In a label's text, [name] is the field `name` of the row being printed (outside Detail: the
 // first row) and [?name] the value of parameter `name`; an unknown name is left as written.
 // Dates print as yyyy-MM-dd (with the time when it is not midnight).
-// Print() stands in for the printer: it renders through System.Drawing.Printing with a
-// PreviewPrintController and writes each page as <name>-<n>.png, with the page's filled texts in
+// Print() stands in for the printer: it runs a System.Drawing.Printing.PrintDocument's page loop
+// on bitmaps (see PageDocument) and writes each page as <name>-<n>.png, with its filled texts in
 // <name>-<n>.txt (one per line), into the folder named by the environment variable
 // LORLENO_PRINT_DIR (default: Print beside the program).
 using System;
