@@ -32,7 +32,7 @@ namespace LORLENO.Public.Tests
             madeDir = !Directory.Exists(dir);
             Directory.CreateDirectory(dir);
             file = Path.Combine(dir, Rn + ".repx");
-            string here = Path.GetDirectoryName(new Uri(typeof(ReportTests).Assembly.CodeBase).LocalPath);   // not the shadow copy
+            string here = AppDomain.CurrentDomain.BaseDirectory;
             File.Copy(Path.Combine(here, "Report", Rn + ".repx"), file, true);
             Environment.SetEnvironmentVariable("LORLENO_PRINT_DIR", printDir);
         }
@@ -65,39 +65,6 @@ namespace LORLENO.Public.Tests
             return new List<ReportParams> { new ReportParams("p1", "三月"), new ReportParams("maker", "张三") };
         }
 
-        /// <summary>Runs show (which opens a modal form); a timer hands the form that matches to handle,
-        /// which must close it.</summary>
-        static void WithModal(Func<Form, bool> match, Action<Form> handle, Action show)
-        {
-            Exception error = null;
-            bool seen = false;
-            Timer timer = new Timer();
-            timer.Interval = 200;
-            timer.Tick += (s, e) =>
-            {
-                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(match);
-                if (f == null)
-                    return;
-                timer.Stop();
-                seen = true;
-                try
-                {
-                    handle(f);
-                }
-                catch (Exception ex)
-                {
-                    error = ex;
-                    f.Close();
-                }
-            };
-            timer.Start();
-            show();
-            timer.Dispose();
-            Assert.True(seen, "the dialog was not shown");
-            if (error != null)
-                throw error;
-        }
-
         [Fact]
         public void PreviewShowsRowsAndParameters()
         {
@@ -128,7 +95,7 @@ namespace LORLENO.Public.Tests
         [Fact]
         public void DesignSavesTheChangedLabel()
         {
-            WithModal(f => f is Designer, f =>
+            Ui.Modal(f => f is Designer, f =>
             {
                 Designer d = (Designer)f;
                 DataGridViewRow row = d.Grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["Text"].Value == "制表 [?maker]");
@@ -144,7 +111,7 @@ namespace LORLENO.Public.Tests
         public void MissingTemplateShowsMessage()
         {
             string text = null, caption = null;
-            WithModal(f => f.Name == "XtraMessageBoxForm", f =>
+            Ui.Modal(f => f.Name == "XtraMessageBoxForm", f =>
             {
                 text = f.Controls["message"].Text;
                 caption = f.Text;
