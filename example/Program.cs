@@ -82,11 +82,7 @@ namespace LORLENO.Example
         /// <summary>Adds a visible column of the field to the view, edited by edit when given.</summary>
         public static GridColumn AddColumn(GridView view, string name, string field, string caption, RepositoryItem edit)
         {
-            GridColumn c = new GridColumn();
-            c.Name = name;
-            c.FieldName = field;
-            c.Caption = caption;
-            c.ColumnEdit = edit;
+            GridColumn c = new GridColumn { Name = name, FieldName = field, Caption = caption, ColumnEdit = edit };
             c.VisibleIndex = view.Columns.Count;
             view.Columns.Add(c);
             return c;
@@ -105,12 +101,9 @@ namespace LORLENO.Example
             Text = "LORLENO.Public 示例";
             Size = new Size(1180, 760);
 
-            Global.tc = new XtraTabControl();
-            Global.tc.Dock = DockStyle.Fill;
-            XtraTabPage start = new XtraTabPage();
-            start.Text = "首页";
-            Global.wb = new WebBrowser();
-            Global.wb.Dock = DockStyle.Fill;
+            Global.tc = new XtraTabControl { Dock = DockStyle.Fill };
+            XtraTabPage start = new XtraTabPage { Text = "首页" };
+            Global.wb = new WebBrowser { Dock = DockStyle.Fill };
             start.Controls.Add(Global.wb);
             Global.tc.TabPages.Add(start);
             page.Text = "编辑器";
@@ -126,9 +119,8 @@ namespace LORLENO.Example
             lines.Rows.Add("01010001", "十字螺丝", "01", "总仓", 0.5m);
             lines.Rows.Add("020001", "插座", "02", "门店仓", 25m);
             lines.Rows.Add("", "", "", "", DBNull.Value);
-            GridControl grid = new GridControl();
+            GridControl grid = new GridControl { Dock = DockStyle.Fill };
             GridView view = new GridView();
-            grid.Dock = DockStyle.Fill;
             grid.MainView = view;
             Program.AddColumn(view, "colGoods", "code", "商品编码", new GoodsEdit());
             Program.AddColumn(view, "colName", "name", "名称", null);
@@ -139,10 +131,16 @@ namespace LORLENO.Example
             grid.DataSource = lines;
             page.Controls.Add(grid);
 
+            // The report parameters: AddParams takes each edt… editor under its caption.
+            lc.AddItem("金额", new CalcEdit { Name = "edtAmount", Value = 500m });
+            lc.AddItem("日期", new DateEdit { Name = "edtDate", DateTime = DateTime.Today });
+            lc.AddItem("制表", new TextEdit { Name = "edtMaker", Text = "陈会计" });
+            lc.Dock = DockStyle.Right;
+            lc.Width = 260;
+            page.Controls.Add(lc);
+
             // A picker with its default for each field that has a panel, and a list from SQL.
-            Panel pickers = new Panel();
-            pickers.Dock = DockStyle.Top;
-            pickers.Height = 136;
+            Panel pickers = new Panel { Dock = DockStyle.Top, Height = 136 };
             PopupEdit.Fields[] fields = { PopupEdit.Fields.Goods, PopupEdit.Fields.Class, PopupEdit.Fields.Subject,
                 PopupEdit.Fields.Department, PopupEdit.Fields.Supplier, PopupEdit.Fields.Customer, PopupEdit.Fields.Account,
                 PopupEdit.Fields.Store, PopupEdit.Fields.Employee, PopupEdit.Fields.Express, PopupEdit.Fields.Branch,
@@ -150,40 +148,16 @@ namespace LORLENO.Example
             string[] captions = { "商品", "分类", "科目", "部门", "供应商", "客户", "账户", "仓库", "职员", "快递", "机构", "快递单" };
             for (int i = 0; i < fields.Length; i++)
             {
-                PopupEdit edit = new PopupEdit();
-                edit.Name = "pop" + fields[i];
-                edit.Width = 160;
-                edit.Field = fields[i];
+                PopupEdit edit = new PopupEdit { Name = "pop" + fields[i], Width = 160, Field = fields[i] };
                 edit.ShowDefault = true;
                 AddLabeled(pickers, i, captions[i], edit);
             }
-            ComboxEdit stores = new ComboxEdit();
-            stores.Name = "cmbStore";
-            stores.Width = 160;
+            ComboxEdit stores = new ComboxEdit { Name = "cmbStore", Width = 160 };
             stores.SetValue("select sricode,sriname from storeinfo");
             AddLabeled(pickers, fields.Length, "仓库列表", stores);
             page.Controls.Add(pickers);
 
-            // The report parameters: AddParams takes each edt… editor under its caption.
-            CalcEdit amount = new CalcEdit();
-            amount.Name = "edtAmount";
-            amount.Value = 500m;
-            DateEdit date = new DateEdit();
-            date.Name = "edtDate";
-            date.DateTime = DateTime.Today;
-            TextEdit maker = new TextEdit();
-            maker.Name = "edtMaker";
-            maker.Text = "陈会计";
-            lc.AddItem("金额", amount);
-            lc.AddItem("日期", date);
-            lc.AddItem("制表", maker);
-            lc.Dock = DockStyle.Right;
-            lc.Width = 260;
-            page.Controls.Add(lc);
-
-            FlowLayoutPanel buttons = new FlowLayoutPanel();
-            buttons.Dock = DockStyle.Bottom;
-            buttons.Height = 40;
+            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40 };
             AddButton(buttons, "单据编号", delegate { XtraMessageBox.Show(Local.GetBill(Global.FLG_BILL_TYPE_JHRK), "单据编号"); });
             AddButton(buttons, "商品编号", delegate { XtraMessageBox.Show(Local.GetCode("0101"), "商品编号"); });
             AddButton(buttons, "预览", delegate { Report.Preview("bill", Lines(), Params()); });
@@ -211,9 +185,7 @@ namespace LORLENO.Example
 
         static void AddLabeled(Control parent, int index, string caption, Control edit)
         {
-            Label label = new Label();
-            label.Text = caption;
-            label.TextAlign = ContentAlignment.MiddleRight;
+            Label label = new Label { Text = caption, TextAlign = ContentAlignment.MiddleRight };
             label.SetBounds(10 + index % 4 * 280, 12 + index / 4 * 30, 80, 20);
             edit.Location = new Point(label.Right + 6, label.Top);
             parent.Controls.Add(label);
@@ -222,9 +194,7 @@ namespace LORLENO.Example
 
         static void AddButton(Control parent, string text, EventHandler click)
         {
-            SimpleButton button = new SimpleButton();
-            button.Text = text;
-            button.AutoSize = true;
+            SimpleButton button = new SimpleButton { Text = text, AutoSize = true };
             button.Click += click;
             parent.Controls.Add(button);
         }
@@ -258,23 +228,16 @@ namespace LORLENO.Example
         public GoodsList()
         {
             XtraTabControl tabs = new XtraTabControl();
-            XtraTabPage tb = new XtraTabPage();
-            tb.Name = "tb";
-            tb.Text = "商品列表";
-            GridControl gc = new GridControl();
+            XtraTabPage tb = new XtraTabPage { Name = "tb", Text = "商品列表" };
+            GridControl gc = new GridControl { Name = "gc", Dock = DockStyle.Fill };
             GridView gv = new GridView();
-            gc.Name = "gc";
-            gc.Dock = DockStyle.Fill;
             gc.MainView = gv;
             Program.AddColumn(gv, "colCode", "gdicode", "编码", null);
             Program.AddColumn(gv, "colName", "gdiname", "名称", null);
             DataTable dt = new DataTable();
             SQL.SQLQuery("select gdicode,gdiname from goodsinfo", ref dt);
             gc.DataSource = dt;
-            SimpleButton btnClose = new SimpleButton();
-            btnClose.Name = "btnClose";
-            btnClose.Text = "关闭";
-            btnClose.Dock = DockStyle.Bottom;
+            SimpleButton btnClose = new SimpleButton { Name = "btnClose", Text = "关闭", Dock = DockStyle.Bottom };
             tb.Controls.Add(gc);
             tb.Controls.Add(btnClose);
             tabs.TabPages.Add(tb);
