@@ -54,7 +54,8 @@ namespace LORLENO.Public.Tests
             Assert.Equal(0, Core.ClearBookE(book.Source, "lrcore", Book.User, Book.Pass));
             Assert.False(SQL.SQLExist("select * from storeinfo"));
             Assert.Equal("12", SQL.SQLValue("select count(*) from subjectinfo"));
-            SQL.Close();
+            Assert.True(SQL.Close());
+            Assert.Equal(System.Data.ConnectionState.Closed, SQL.conn.State);
             Assert.True(SQL.Open(Book.Name));
             Assert.True(SQL.SQLExist("select * from storeinfo"));
         }

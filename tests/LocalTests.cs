@@ -180,7 +180,10 @@ namespace LORLENO.Public.Tests
                 view.Columns["code"].Width = 222;
                 view.Columns["code"].VisibleIndex = 1;
 
-                ((SimpleButton)Utils.GetControl(Global.tc.TabPages[1], "btnClose")).PerformClick();
+                SimpleButton close = (SimpleButton)Utils.GetControl(Global.tc.TabPages[1], "btnClose");
+                close.Focus();
+                close.PerformClick();
+                Application.DoEvents();
                 Assert.Equal(1, Global.tc.TabPages.Count);
                 Assert.Equal(0, Global.tc.SelectedTabPageIndex);
                 Assert.True(File.Exists(Path.Combine(dir, title + ".xml")));

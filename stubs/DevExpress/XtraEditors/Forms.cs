@@ -11,22 +11,20 @@ namespace DevExpress.XtraEditors
 {
     public class XtraForm : Form
     {
-        public XtraForm()
-        {
-            Appearance.Changed += delegate { Appearance.ApplyTo(this); };
-        }
-
-        public AppearanceObject Appearance { get; } = new AppearanceObject();
     }
 
     public class XtraUserControl : UserControl
     {
         public XtraUserControl()
         {
-            Appearance.Changed += delegate { Appearance.ApplyTo(this); };
+            Appearance.Changed += delegate
+            {
+                if (Appearance.Options.UseFont)
+                    Font = Appearance.Font;
+            };
         }
 
-        /// <summary>Font and colours of the control (applied when set).</summary>
+        /// <summary>The font of the control (applied when set).</summary>
         public AppearanceObject Appearance { get; } = new AppearanceObject();
     }
 
@@ -61,7 +59,6 @@ namespace DevExpress.XtraEditors
             ApplyPosition();
         }
 
-
         private void ApplyPosition()
         {
             int total = Orientation == Orientation.Vertical ? Width : Height;
@@ -77,73 +74,23 @@ namespace DevExpress.XtraEditors
     /// </summary>
     public static class XtraMessageBox
     {
-        public static DialogResult Show(string text)
-        {
-            return Show(null, text, "", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
-        }
-
-        public static DialogResult Show(string text, string caption)
-        {
-            return Show(null, text, caption, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
-        }
-
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons)
-        {
-            return Show(null, text, caption, buttons, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
-        }
-
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
-        {
-            return Show(null, text, caption, buttons, icon, MessageBoxDefaultButton.Button1);
-        }
-
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon,
-            MessageBoxDefaultButton defaultButton)
-        {
-            return Show(null, text, caption, buttons, icon, defaultButton);
-        }
-
-        private static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons,
-            MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons = MessageBoxButtons.OK,
+            MessageBoxIcon icon = MessageBoxIcon.None, MessageBoxDefaultButton defaultButton = MessageBoxDefaultButton.Button1)
         {
             using (Form f = CreateForm(text, caption, buttons, icon, defaultButton))
             {
-                return owner == null ? f.ShowDialog() : f.ShowDialog(owner);
+                return f.ShowDialog();
             }
         }
 
+        /// <summary>The box with Yes and No for YesNo, else with OK.</summary>
         private static Form CreateForm(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon,
             MessageBoxDefaultButton defaultButton)
         {
-            DialogResult[] results;
-            StringId[] ids;
-            switch (buttons)
-            {
-                case MessageBoxButtons.OKCancel:
-                    results = new[] { DialogResult.OK, DialogResult.Cancel };
-                    ids = new[] { StringId.XtraMessageBoxOkButtonText, StringId.XtraMessageBoxCancelButtonText };
-                    break;
-                case MessageBoxButtons.AbortRetryIgnore:
-                    results = new[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore };
-                    ids = new[] { StringId.XtraMessageBoxAbortButtonText, StringId.XtraMessageBoxRetryButtonText, StringId.XtraMessageBoxIgnoreButtonText };
-                    break;
-                case MessageBoxButtons.YesNoCancel:
-                    results = new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel };
-                    ids = new[] { StringId.XtraMessageBoxYesButtonText, StringId.XtraMessageBoxNoButtonText, StringId.XtraMessageBoxCancelButtonText };
-                    break;
-                case MessageBoxButtons.YesNo:
-                    results = new[] { DialogResult.Yes, DialogResult.No };
-                    ids = new[] { StringId.XtraMessageBoxYesButtonText, StringId.XtraMessageBoxNoButtonText };
-                    break;
-                case MessageBoxButtons.RetryCancel:
-                    results = new[] { DialogResult.Retry, DialogResult.Cancel };
-                    ids = new[] { StringId.XtraMessageBoxRetryButtonText, StringId.XtraMessageBoxCancelButtonText };
-                    break;
-                default:
-                    results = new[] { DialogResult.OK };
-                    ids = new[] { StringId.XtraMessageBoxOkButtonText };
-                    break;
-            }
+            bool yesNo = buttons == MessageBoxButtons.YesNo;
+            DialogResult[] results = yesNo ? new[] { DialogResult.Yes, DialogResult.No } : new[] { DialogResult.OK };
+            StringId[] ids = yesNo ? new[] { StringId.XtraMessageBoxYesButtonText, StringId.XtraMessageBoxNoButtonText }
+                : new[] { StringId.XtraMessageBoxOkButtonText };
 
             Form f = new XtraForm();
             f.Name = "XtraMessageBoxForm";
@@ -155,12 +102,12 @@ namespace DevExpress.XtraEditors
             f.ShowInTaskbar = false;
 
             int x = 12;
-            Icon ic = IconOf(icon);
-            if (ic != null)
+            bool warning = icon == MessageBoxIcon.Warning;
+            if (warning)
             {
                 PictureBox pb = new PictureBox();
                 pb.Name = "icon";
-                pb.Image = ic.ToBitmap();
+                pb.Image = SystemIcons.Warning.ToBitmap();
                 pb.SizeMode = PictureBoxSizeMode.AutoSize;
                 pb.Location = new Point(12, 12);
                 f.Controls.Add(pb);
@@ -178,8 +125,9 @@ namespace DevExpress.XtraEditors
             int bw = 80, bh = 26, gap = 8;
             int buttonsWidth = results.Length * bw + (results.Length - 1) * gap;
             int width = Math.Max(x + textSize.Width + 12, buttonsWidth + 24);
-            int top = Math.Max(16 + textSize.Height, ic != null ? 12 + 32 : 0) + 16;
+            int top = Math.Max(16 + textSize.Height, warning ? 12 + 32 : 0) + 16;
             int left = width - 12 - buttonsWidth;
+            int accept = Math.Min((int)defaultButton / 0x100, results.Length - 1);
             for (int i = 0; i < results.Length; i++)
             {
                 Button b = new Button();
@@ -188,30 +136,16 @@ namespace DevExpress.XtraEditors
                 b.DialogResult = results[i];
                 b.Bounds = new Rectangle(left + i * (bw + gap), top, bw, bh);
                 f.Controls.Add(b);
-                if (results[i] == DialogResult.Cancel || results.Length == 1)
-                    f.CancelButton = b;
-                if (i == (int)defaultButton / 0x100 || (i == 0 && (int)defaultButton / 0x100 >= results.Length))
+                if (i == accept)
                 {
                     f.AcceptButton = b;
                     f.ActiveControl = b;
                 }
             }
-            if (results.Length == 2 && results[1] == DialogResult.No)
-                f.CancelButton = null;
+            if (!yesNo)
+                f.CancelButton = f.AcceptButton;
             f.ClientSize = new Size(width, top + bh + 12);
             return f;
-        }
-
-        private static Icon IconOf(MessageBoxIcon icon)
-        {
-            switch (icon)
-            {
-                case MessageBoxIcon.Error: return SystemIcons.Error;
-                case MessageBoxIcon.Warning: return SystemIcons.Warning;
-                case MessageBoxIcon.Information: return SystemIcons.Information;
-                case MessageBoxIcon.Question: return SystemIcons.Question;
-                default: return null;
-            }
         }
     }
 }

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
 
@@ -62,7 +61,7 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         /// <summary>Creates an editor control whose Properties is this item (null when none).</summary>
-        public virtual TextEdit CreateEditor()
+        internal virtual TextEdit CreateEditor()
         {
             return null;
         }
@@ -78,7 +77,7 @@ namespace DevExpress.XtraEditors.Repository
             set { nullValuePrompt = value ?? ""; OnPropertiesChanged(); }
         }
 
-        public override TextEdit CreateEditor()
+        internal override TextEdit CreateEditor()
         {
             return new TextEdit(this);
         }
@@ -91,8 +90,7 @@ namespace DevExpress.XtraEditors.Repository
         public RepositoryItemButtonEdit()
         {
             Buttons = new EditorButtonCollection(this);
-            if (DefaultButtonKind.HasValue)
-                Buttons.Add(new EditorButton(DefaultButtonKind.Value) { AutoCreated = true });
+            Buttons.Add(new EditorButton(DefaultButtonKind) { AutoCreated = true });
         }
 
         /// <summary>Raised for every press of one of the editor's buttons.</summary>
@@ -106,7 +104,7 @@ namespace DevExpress.XtraEditors.Repository
             set { textEditStyle = value; OnPropertiesChanged(); }
         }
 
-        protected virtual ButtonPredefines? DefaultButtonKind
+        internal virtual ButtonPredefines DefaultButtonKind
         {
             get { return ButtonPredefines.Ellipsis; }
         }
@@ -116,18 +114,10 @@ namespace DevExpress.XtraEditors.Repository
             if (ButtonClick != null)
                 ButtonClick(sender, e);
         }
-
-        public override TextEdit CreateEditor()
-        {
-            return new ButtonEdit(this);
-        }
     }
 
     public class RepositoryItemPopupBase : RepositoryItemButtonEdit
     {
-        /// <summary>Raised before the popup shows; setting Cancel keeps it closed.</summary>
-        public event CancelEventHandler QueryPopUp;
-
         /// <summary>Raised when the popup closes.</summary>
         public event CloseUpEventHandler CloseUp;
 
@@ -136,21 +126,15 @@ namespace DevExpress.XtraEditors.Repository
         /// <summary>Index of the button that opens the popup (clamped to the existing buttons).</summary>
         public int ActionButtonIndex { get; set; }
 
-        protected override ButtonPredefines? DefaultButtonKind
+        internal override ButtonPredefines DefaultButtonKind
         {
             get { return ButtonPredefines.Combo; }
         }
 
-        internal void RaiseQueryPopUp(object sender, CancelEventArgs e)
-        {
-            if (QueryPopUp != null)
-                QueryPopUp(sender, e);
-        }
-
-        internal void RaiseCloseUp(object sender, CloseUpEventArgs e)
+        internal void RaiseCloseUp(object sender)
         {
             if (CloseUp != null)
-                CloseUp(sender, e);
+                CloseUp(sender, new CloseUpEventArgs());
         }
     }
 
@@ -158,7 +142,7 @@ namespace DevExpress.XtraEditors.Repository
     {
         public PopupContainerControl PopupControl { get; set; }
 
-        public override TextEdit CreateEditor()
+        internal override TextEdit CreateEditor()
         {
             return new PopupContainerEdit(this);
         }
@@ -166,33 +150,7 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemComboBox : RepositoryItemPopupBase
     {
-        public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
-
-        public override TextEdit CreateEditor()
-        {
-            return new ComboBoxEdit(this);
-        }
-    }
-
-    public class RepositoryItemDateEdit : RepositoryItemPopupBase
-    {
-        public override TextEdit CreateEditor()
-        {
-            return new DateEdit(this);
-        }
-    }
-
-    public class RepositoryItemCalcEdit : RepositoryItemPopupBase
-    {
-        protected override ButtonPredefines? DefaultButtonKind
-        {
-            get { return null; }
-        }
-
-        public override TextEdit CreateEditor()
-        {
-            return new CalcEdit(this);
-        }
+        public Collection<object> Items { get; } = new Collection<object>();
     }
 
     /// <summary>Check box settings: the values stored for checked and unchecked.</summary>
@@ -204,18 +162,5 @@ namespace DevExpress.XtraEditors.Repository
         public string DisplayValueChecked { get; set; } = "";
         public string DisplayValueUnchecked { get; set; } = "";
         public string DisplayValueGrayed { get; set; } = "";
-        public string Caption { get; set; } = "";
-    }
-
-    public class RepositoryItemCollection : Collection<RepositoryItem>
-    {
-        public void AddRange(RepositoryItem[] items)
-        {
-            foreach (RepositoryItem i in items)
-            {
-                if (!Contains(i))
-                    Add(i);
-            }
-        }
     }
 }

@@ -2,19 +2,18 @@
 // DataGridView for its main view and, when its level tree has a node, a second DataGridView below
 // that shows the focused row's child rows of the node's relation.
 using System;
-using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
+using DevExpress.Utils;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 
 namespace DevExpress.XtraGrid
 {
-    public class GridControl : Control, ISupportInitialize
+    public class GridControl : DataControl
     {
-        public const int InvalidRowHandle = int.MinValue;
+        internal const int InvalidRowHandle = int.MinValue;
 
         private readonly DataGridView mainGrid;
         private DataGridView detailGrid;
@@ -22,23 +21,15 @@ namespace DevExpress.XtraGrid
         private BaseView mainView;
         private BaseView focusedView;
         private GridView detailView;
-        private object dataSource;
-        private int initCount;
 
         public GridControl()
         {
-            Views = new ViewCollection(this);
+            Views = new OwnedCollection<GridControl, BaseView>(this, (v, o) => v.GridControl = o, null);
             LevelTree = new GridLevelNode();
-            RepositoryItems = new RepositoryItemCollection();
+            RepositoryItems = new ItemCollection<RepositoryItem>();
             mainGrid = CreateGrid("mainGrid");
             mainGrid.Dock = DockStyle.Fill;
             Controls.Add(mainGrid);
-        }
-
-        public object DataSource
-        {
-            get { return dataSource; }
-            set { dataSource = value; RefreshDataSource(); }
         }
 
         public BaseView MainView
@@ -53,14 +44,14 @@ namespace DevExpress.XtraGrid
                     if (!Views.Contains(value))
                         Views.Insert(0, value);
                 }
-                RefreshDataSource();
+                RefreshData();
             }
         }
 
         /// <summary>All views of the grid; the main view is the first.</summary>
-        public ViewCollection Views { get; private set; }
+        public OwnedCollection<GridControl, BaseView> Views { get; private set; }
 
-        public ViewCollection ViewCollection
+        public OwnedCollection<GridControl, BaseView> ViewCollection
         {
             get { return Views; }
         }
@@ -69,18 +60,12 @@ namespace DevExpress.XtraGrid
         public BaseView FocusedView
         {
             get { return focusedView ?? MainView; }
-            set { focusedView = value; }
+            internal set { focusedView = value; }
         }
 
         public GridLevelNode LevelTree { get; private set; }
 
-        public RepositoryItemCollection RepositoryItems { get; private set; }
-
-        /// <summary>The grid that shows the main view.</summary>
-        public DataGridView MainGrid
-        {
-            get { return mainGrid; }
-        }
+        public ItemCollection<RepositoryItem> RepositoryItems { get; private set; }
 
         /// <summary>The grid that shows the detail level (null without a level node).</summary>
         public DataGridView DetailGrid
@@ -88,20 +73,8 @@ namespace DevExpress.XtraGrid
             get { return detailGrid; }
         }
 
-        public void BeginInit()
-        {
-            initCount++;
-        }
-
-        public void EndInit()
-        {
-            if (initCount > 0)
-                initCount--;
-            RefreshDataSource();
-        }
-
         /// <summary>Acts as a double click on the focused row of the main view.</summary>
-        public void PerformDoubleClick()
+        public override void PerformDoubleClick()
         {
             RaiseDoubleClick(MainView as GridView);
         }
@@ -114,16 +87,16 @@ namespace DevExpress.XtraGrid
         }
 
         /// <summary>Binds the main view to DataSource and sets up the detail level.</summary>
-        public void RefreshDataSource()
+        internal override void RefreshData()
         {
-            if (initCount > 0)
+            if (Initializing)
                 return;
             GridView main = MainView as GridView;
             if (main == null && Views.Count > 0)
                 main = Views[0] as GridView;
             if (main == null)
                 return;
-            main.Attach(mainGrid, ToDataView(dataSource));
+            main.Attach(mainGrid, ToDataView(DataSource));
 
             GridLevelNode node = null;
             foreach (GridLevelNode n in LevelTree.Nodes)
@@ -219,31 +192,6 @@ namespace DevExpress.XtraGrid
         }
     }
 
-    public class ViewCollection : Collection<BaseView>
-    {
-        private readonly GridControl owner;
-
-        internal ViewCollection(GridControl owner)
-        {
-            this.owner = owner;
-        }
-
-        public void AddRange(BaseView[] views)
-        {
-            foreach (BaseView v in views)
-            {
-                if (!Contains(v))
-                    Add(v);
-            }
-        }
-
-        protected override void InsertItem(int index, BaseView item)
-        {
-            item.GridControl = owner;
-            base.InsertItem(index, item);
-        }
-    }
-
     /// <summary>
     /// A level of the grid: the detail view (LevelTemplate) shown for the rows of the named
     /// relation. The grid's LevelTree is the root node.
@@ -252,20 +200,11 @@ namespace DevExpress.XtraGrid
     {
         public GridLevelNode()
         {
-            Nodes = new GridLevelNodeCollection();
+            Nodes = new ItemCollection<GridLevelNode>();
         }
 
         public string RelationName { get; set; } = "";
         public BaseView LevelTemplate { get; set; }
-        public GridLevelNodeCollection Nodes { get; private set; }
-    }
-
-    public class GridLevelNodeCollection : Collection<GridLevelNode>
-    {
-        public void AddRange(GridLevelNode[] nodes)
-        {
-            foreach (GridLevelNode n in nodes)
-                Add(n);
-        }
+        public ItemCollection<GridLevelNode> Nodes { get; private set; }
     }
 }

@@ -4,7 +4,6 @@
 // layout as XML.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
@@ -84,12 +83,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public GridView()
         {
-            Columns = new GridColumnCollection(this);
+            Columns = new ColumnCollection<GridView, GridColumn>(this, (c, o) => c.View = o, OnLayoutChanged);
         }
 
         public event EventHandler DoubleClick;
 
-        public GridColumnCollection Columns { get; private set; }
+        public ColumnCollection<GridView, GridColumn> Columns { get; private set; }
         public GridOptionsView OptionsView { get; } = new GridOptionsView();
         public GridOptionsBehavior OptionsBehavior { get; } = new GridOptionsBehavior();
         public GridOptionsCustomization OptionsCustomization { get; } = new GridOptionsCustomization();
@@ -100,7 +99,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             get { return data == null ? 0 : data.Count; }
         }
 
-        public bool IsValidRowHandle(int rowHandle)
+        private bool IsValidRowHandle(int rowHandle)
         {
             return rowHandle >= 0 && rowHandle < RowCount;
         }
@@ -129,7 +128,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             return IsValidRowHandle(rowHandle) ? data[rowHandle] : null;
         }
 
-        public object GetRowCellValue(int rowHandle, string fieldName)
+        private object GetRowCellValue(int rowHandle, string fieldName)
         {
             DataRowView r = GetRow(rowHandle) as DataRowView;
             if (r == null || fieldName == null || !r.Row.Table.Columns.Contains(fieldName))
@@ -143,7 +142,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         }
 
         /// <summary>Writes value into the row's field (converted to the column's type).</summary>
-        public void SetRowCellValue(int rowHandle, string fieldName, object value)
+        private void SetRowCellValue(int rowHandle, string fieldName, object value)
         {
             DataRowView r = GetRow(rowHandle) as DataRowView;
             DataRow row = r == null ? null : r.Row;
@@ -177,7 +176,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         /// </summary>
         public void ShowEditor()
         {
-            HideEditor();
+            CloseEditor(true);
             GridColumn col = FocusedColumn;
             if (col == null)
             {
@@ -219,12 +218,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             GridControl.FocusedView = this;
             if (GridControl.Visible && GridControl.IsHandleCreated)
                 edit.Focus();
-        }
-
-        /// <summary>Closes the in-place editor, writing a changed text into its cell.</summary>
-        public void HideEditor()
-        {
-            CloseEditor(true);
         }
 
         private void CloseEditor(bool post)
@@ -308,7 +301,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         }
 
         /// <summary>The visible columns in VisibleIndex order.</summary>
-        public List<GridColumn> VisibleColumns()
+        private List<GridColumn> VisibleColumns()
         {
             List<GridColumn> list = new List<GridColumn>();
             foreach (GridColumn c in Columns)
@@ -321,22 +314,11 @@ namespace DevExpress.XtraGrid.Views.Grid
             return list;
         }
 
-        public void RefreshData()
-        {
-            if (grid != null)
-            {
-                grid.RowCount = grid.Columns.Count == 0 ? 0 : RowCount;
-                grid.Invalidate();
-            }
-        }
-
         internal void Attach(DataGridView target, DataView view)
         {
             CloseEditor(false);
             if (grid != target)
             {
-                if (grid != null)
-                    Detach();
                 grid = target;
                 grid.Tag = this;
                 grid.CellValueNeeded += Grid_CellValueNeeded;
@@ -346,7 +328,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 grid.DoubleClick += Grid_DoubleClick;
                 grid.ColumnDisplayIndexChanged += Grid_ColumnChanged;
                 grid.ColumnWidthChanged += Grid_ColumnChanged;
-                grid.Scroll += delegate { HideEditor(); };
+                grid.Scroll += delegate { CloseEditor(true); };
             }
             if (data != view)
             {
@@ -358,17 +340,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
             Rebuild();
             SetFocus(RowCount > 0 ? 0 : GridControl.InvalidRowHandle, true);
-        }
-
-        private void Detach()
-        {
-            grid.CellValueNeeded -= Grid_CellValueNeeded;
-            grid.CellValuePushed -= Grid_CellValuePushed;
-            grid.CurrentCellChanged -= Grid_CurrentCellChanged;
-            grid.CellClick -= Grid_CellClick;
-            grid.DoubleClick -= Grid_DoubleClick;
-            grid.ColumnDisplayIndexChanged -= Grid_ColumnChanged;
-            grid.ColumnWidthChanged -= Grid_ColumnChanged;
         }
 
         internal override void OnLayoutChanged()
@@ -395,7 +366,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                     gc.Name = c.Name.Length > 0 ? c.Name : c.FieldName;
                     gc.HeaderText = c.Caption.Length > 0 ? c.Caption : c.FieldName;
                     gc.Width = Math.Max(c.Width, 5);
-                    gc.MinimumWidth = Math.Max(c.MinWidth, 5);
+                    gc.MinimumWidth = 20;
                     gc.ReadOnly = !OptionsBehavior.Editable || !c.OptionsColumn.AllowEdit || c.ColumnEdit != null;
                     gc.SortMode = DataGridViewColumnSortMode.NotSortable;
                     gc.Tag = c;
@@ -561,60 +532,18 @@ namespace DevExpress.XtraGrid.Columns
         public bool AllowFilter { get; set; } = true;
     }
 
-    /// <summary>A column of a GridView: Visible is VisibleIndex >= 0.</summary>
-    public class GridColumn
+    /// <summary>A column of a GridView.</summary>
+    public class GridColumn : ColumnBase
     {
-        internal int visibleIndex = -1;
         internal int width = 75;
-        private string caption = "";
         private RepositoryItem columnEdit;
 
         internal int GridIndex = -1;
+        internal Views.Grid.GridView View;
 
-        public Views.Grid.GridView View { get; internal set; }
-        public string Name { get; set; } = "";
-        public string FieldName { get; set; } = "";
-        public int MinWidth { get; set; } = 20;
         public FormatInfo DisplayFormat { get; } = new FormatInfo();
         public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
         public OptionsColumnFilter OptionsFilter { get; } = new OptionsColumnFilter();
-
-        public string Caption
-        {
-            get { return caption; }
-            set { caption = value ?? ""; Changed(); }
-        }
-
-        public bool Visible
-        {
-            get { return visibleIndex >= 0; }
-            set
-            {
-                if (value == Visible)
-                    return;
-                if (value)
-                {
-                    int n = 0;
-                    if (View != null)
-                    {
-                        foreach (GridColumn c in View.Columns)
-                            n = Math.Max(n, c.visibleIndex + 1);
-                    }
-                    visibleIndex = n;
-                }
-                else
-                {
-                    visibleIndex = -1;
-                }
-                Changed();
-            }
-        }
-
-        public int VisibleIndex
-        {
-            get { return visibleIndex; }
-            set { visibleIndex = value < 0 ? -1 : value; Changed(); }
-        }
 
         public int Width
         {
@@ -629,67 +558,22 @@ namespace DevExpress.XtraGrid.Columns
             set { columnEdit = value; Changed(); }
         }
 
-        private void Changed()
+        /// <summary>A column made visible goes after the visible ones.</summary>
+        internal override int NextVisibleIndex()
+        {
+            int n = 0;
+            if (View != null)
+            {
+                foreach (GridColumn c in View.Columns)
+                    n = Math.Max(n, c.visibleIndex + 1);
+            }
+            return n;
+        }
+
+        internal override void Changed()
         {
             if (View != null)
                 View.OnLayoutChanged();
-        }
-    }
-
-    public class GridColumnCollection : Collection<GridColumn>
-    {
-        private readonly Views.Grid.GridView view;
-
-        internal GridColumnCollection(Views.Grid.GridView view)
-        {
-            this.view = view;
-        }
-
-        /// <summary>The column of that FieldName (or Name), or null.</summary>
-        public GridColumn this[string fieldName]
-        {
-            get
-            {
-                foreach (GridColumn c in this)
-                {
-                    if (c.FieldName == fieldName)
-                        return c;
-                }
-                foreach (GridColumn c in this)
-                {
-                    if (c.Name == fieldName)
-                        return c;
-                }
-                return null;
-            }
-        }
-
-        public void AddRange(GridColumn[] columns)
-        {
-            foreach (GridColumn c in columns)
-                Add(c);
-        }
-
-        protected override void InsertItem(int index, GridColumn item)
-        {
-            item.View = view;
-            base.InsertItem(index, item);
-            view.OnLayoutChanged();
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            this[index].View = null;
-            base.RemoveItem(index);
-            view.OnLayoutChanged();
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (GridColumn c in this)
-                c.View = null;
-            base.ClearItems();
-            view.OnLayoutChanged();
         }
     }
 }

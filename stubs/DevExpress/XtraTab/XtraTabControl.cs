@@ -1,8 +1,5 @@
 // Stand-in for the DevExpress WinForms suite (XtraTab): a tab control and its pages, on the
 // WinForms TabControl and TabPage.
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Windows.Forms;
 using DevExpress.Utils;
 
@@ -10,16 +7,12 @@ namespace DevExpress.XtraTab
 {
     public class XtraTabPage : TabPage
     {
-        public XtraTabPage()
-        {
-        }
-
-        /// <summary>Whether the page header shows a close button (Default: the control decides).</summary>
-        public DefaultBoolean ShowCloseButton { get; set; } = DefaultBoolean.Default;
+        /// <summary>Whether the page header shows a close button (looks only here).</summary>
+        public DefaultBoolean ShowCloseButton { get; set; }
     }
 
     /// <summary>The pages of an XtraTabControl (a typed view of TabControl.TabPages).</summary>
-    public class XtraTabPageCollection : IEnumerable<XtraTabPage>
+    public class XtraTabPageCollection
     {
         private readonly TabControl owner;
 
@@ -45,18 +38,12 @@ namespace DevExpress.XtraTab
 
         public void Remove(XtraTabPage page)
         {
+            // Mono's TabControl reads the old selected index after removing the selected page,
+            // so the selection moves off it first.
+            int i = owner.TabPages.IndexOf(page);
+            if (i >= 0 && i == owner.SelectedIndex && owner.TabPages.Count > 1)
+                owner.SelectedIndex = i > 0 ? i - 1 : 1;
             owner.TabPages.Remove(page);
-        }
-
-        public IEnumerator<XtraTabPage> GetEnumerator()
-        {
-            foreach (TabPage p in owner.TabPages)
-                yield return (XtraTabPage)p;
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 

@@ -3,9 +3,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Forms;
+using DevExpress.Utils;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 
@@ -13,13 +13,11 @@ namespace DevExpress.XtraTreeList
 {
     public class FocusedNodeChangedEventArgs : EventArgs
     {
-        public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node)
+        public FocusedNodeChangedEventArgs(TreeListNode node)
         {
-            OldNode = oldNode;
             Node = node;
         }
 
-        public TreeListNode OldNode { get; private set; }
         public TreeListNode Node { get; private set; }
     }
 
@@ -50,7 +48,7 @@ namespace DevExpress.XtraTreeList
 
         public TreeList()
         {
-            Columns = new TreeListColumnCollection(this);
+            Columns = new ColumnCollection<TreeList, TreeListColumn>(this, (c, o) => c.TreeList = o, RefreshTexts);
             Nodes = new TreeListNodes(this, null);
             view = new TreeView();
             view.Name = "treeView";
@@ -68,17 +66,11 @@ namespace DevExpress.XtraTreeList
 
         public event FocusedNodeChangedEventHandler FocusedNodeChanged;
 
-        public TreeListColumnCollection Columns { get; private set; }
+        public ColumnCollection<TreeList, TreeListColumn> Columns { get; private set; }
         public TreeListNodes Nodes { get; private set; }
         public TreeListOptionsBehavior OptionsBehavior { get; } = new TreeListOptionsBehavior();
         public TreeListOptionsSelection OptionsSelection { get; } = new TreeListOptionsSelection();
         public TreeListOptionsView OptionsView { get; } = new TreeListOptionsView();
-
-        /// <summary>The TreeView that shows the nodes.</summary>
-        public TreeView TreeView
-        {
-            get { return view; }
-        }
 
         public TreeListNode FocusedNode
         {
@@ -87,7 +79,6 @@ namespace DevExpress.XtraTreeList
             {
                 if (value == focusedNode)
                     return;
-                TreeListNode old = focusedNode;
                 focusedNode = value;
                 syncing = true;
                 try
@@ -99,7 +90,7 @@ namespace DevExpress.XtraTreeList
                     syncing = false;
                 }
                 if (FocusedNodeChanged != null)
-                    FocusedNodeChanged(this, new FocusedNodeChangedEventArgs(old, value));
+                    FocusedNodeChanged(this, new FocusedNodeChangedEventArgs(value));
             }
         }
 
@@ -138,7 +129,7 @@ namespace DevExpress.XtraTreeList
             return AppendNode(nodeData, parentNodeId < 0 ? null : FindNodeByID(parentNodeId));
         }
 
-        public TreeListNode FindNodeByID(int id)
+        private TreeListNode FindNodeByID(int id)
         {
             foreach (TreeListNode n in AllNodes())
             {
@@ -171,21 +162,19 @@ namespace DevExpress.XtraTreeList
             OnDoubleClick(EventArgs.Empty);
         }
 
+        /// <summary>Every node, depth first.</summary>
         internal IEnumerable<TreeListNode> AllNodes()
         {
-            Stack<IEnumerator> stack = new Stack<IEnumerator>();
-            stack.Push(Nodes.GetEnumerator());
-            while (stack.Count > 0)
+            return AllNodes(Nodes);
+        }
+
+        private static IEnumerable<TreeListNode> AllNodes(TreeListNodes nodes)
+        {
+            foreach (TreeListNode n in nodes)
             {
-                IEnumerator e = stack.Peek();
-                if (!e.MoveNext())
-                {
-                    stack.Pop();
-                    continue;
-                }
-                TreeListNode n = (TreeListNode)e.Current;
                 yield return n;
-                stack.Push(n.Nodes.GetEnumerator());
+                foreach (TreeListNode c in AllNodes(n.Nodes))
+                    yield return c;
             }
         }
 
@@ -212,96 +201,32 @@ namespace DevExpress.XtraTreeList
                 n.UpdateText();
         }
 
-        /// <summary>Called after nodes were removed: a removed focused node loses the focus.</summary>
-        internal void OnNodesRemoved()
+        /// <summary>Called after all nodes were removed: ids start again, no node has the focus.</summary>
+        internal void OnNodesCleared()
         {
-            if (Nodes.Count == 0)
-                nextId = 0;
-            if (focusedNode != null && !focusedNode.IsInTree())
-                FocusedNode = null;
+            nextId = 0;
+            FocusedNode = null;
         }
     }
 }
 
 namespace DevExpress.XtraTreeList.Columns
 {
-    public class TreeListColumn
+    public class TreeListColumn : ColumnBase
     {
-        private int visibleIndex = -1;
-        private string fieldName = "";
-
         internal TreeList TreeList;
 
-        public string Name { get; set; } = "";
-        public string Caption { get; set; } = "";
         public int MinWidth { get; set; } = 20;
-        public int Width { get; set; } = 75;
 
-        public string FieldName
+        internal override int NextVisibleIndex()
         {
-            get { return fieldName; }
-            set { fieldName = value ?? ""; Changed(); }
+            return 0;
         }
 
-        public bool Visible
-        {
-            get { return visibleIndex >= 0; }
-            set
-            {
-                if (value != Visible)
-                {
-                    visibleIndex = value ? 0 : -1;
-                    Changed();
-                }
-            }
-        }
-
-        public int VisibleIndex
-        {
-            get { return visibleIndex; }
-            set { visibleIndex = value < 0 ? -1 : value; Changed(); }
-        }
-
-        private void Changed()
+        internal override void Changed()
         {
             if (TreeList != null)
                 TreeList.RefreshTexts();
-        }
-    }
-
-    public class TreeListColumnCollection : Collection<TreeListColumn>
-    {
-        private readonly TreeList owner;
-
-        internal TreeListColumnCollection(TreeList owner)
-        {
-            this.owner = owner;
-        }
-
-        public TreeListColumn this[string fieldName]
-        {
-            get
-            {
-                foreach (TreeListColumn c in this)
-                {
-                    if (c.FieldName == fieldName)
-                        return c;
-                }
-                return null;
-            }
-        }
-
-        public void AddRange(TreeListColumn[] columns)
-        {
-            foreach (TreeListColumn c in columns)
-                Add(c);
-        }
-
-        protected override void InsertItem(int index, TreeListColumn item)
-        {
-            item.TreeList = owner;
-            base.InsertItem(index, item);
-            owner.RefreshTexts();
         }
     }
 }
@@ -322,11 +247,10 @@ namespace DevExpress.XtraTreeList.Nodes
             ViewNode.Tag = this;
         }
 
-        public TreeList TreeList { get; private set; }
-        public int Id { get; private set; }
-        public TreeListNode ParentNode { get; internal set; }
-        public TreeListNodes Nodes { get; private set; }
-        internal TreeNode ViewNode { get; private set; }
+        internal readonly TreeList TreeList;
+        internal readonly int Id;
+        internal readonly TreeListNodes Nodes;
+        internal readonly TreeNode ViewNode;
 
         /// <summary>The value of a column given by FieldName, TreeListColumn or index; null if none.</summary>
         public object GetValue(object column)
@@ -347,14 +271,6 @@ namespace DevExpress.XtraTreeList.Nodes
         {
             ViewNode.Text = Convert.ToString(GetValue(TreeList.DisplayColumnIndex()));
         }
-
-        internal bool IsInTree()
-        {
-            TreeListNode n = this;
-            while (n.ParentNode != null)
-                n = n.ParentNode;
-            return TreeList.Nodes.Contains(n);
-        }
     }
 
     public class TreeListNodes : IEnumerable<TreeListNode>
@@ -369,34 +285,19 @@ namespace DevExpress.XtraTreeList.Nodes
             this.owner = owner;
         }
 
-        public int Count
-        {
-            get { return list.Count; }
-        }
-
-        public TreeListNode this[int index]
-        {
-            get { return list[index]; }
-        }
-
-        public bool Contains(TreeListNode node)
-        {
-            return list.Contains(node);
-        }
-
         internal void AddNode(TreeListNode node)
         {
-            node.ParentNode = owner;
             list.Add(node);
             node.UpdateText();
             tree.ViewNodes(owner).Add(node.ViewNode);
         }
 
+        /// <summary>Removes the nodes (callers reach only the tree's top-level nodes).</summary>
         public void Clear()
         {
             list.Clear();
             tree.ViewNodes(owner).Clear();
-            tree.OnNodesRemoved();
+            tree.OnNodesCleared();
         }
 
         public IEnumerator<TreeListNode> GetEnumerator()

@@ -2,8 +2,6 @@
 // a caption and a value, the value taken by FieldName from a record of the bound table (or the
 // row's own Value when unbound) and formatted by the row's Format. Shown on a ListView.
 using System;
-using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 using DevExpress.Utils;
@@ -16,17 +14,15 @@ namespace DevExpress.XtraVerticalGrid
         public bool Editable { get; set; } = true;
     }
 
-    public class VGridControl : Control, ISupportInitialize
+    public class VGridControl : DataControl
     {
         private readonly ListView list;
-        private object dataSource;
         private BaseRow focusedRow;
-        private int initCount;
         private bool syncing;
 
         public VGridControl()
         {
-            Rows = new VGridRows(this);
+            Rows = new OwnedCollection<VGridControl, BaseRow>(this, (r, o) => r.Grid = o, RefreshData);
             list = new ListView();
             list.Name = "rowList";
             list.View = View.Details;
@@ -46,25 +42,13 @@ namespace DevExpress.XtraVerticalGrid
             Controls.Add(list);
         }
 
-        public VGridRows Rows { get; private set; }
+        public OwnedCollection<VGridControl, BaseRow> Rows { get; private set; }
         public VGridOptionsBehavior OptionsBehavior { get; } = new VGridOptionsBehavior();
 
         public int RowHeaderWidth
         {
             get { return list.Columns[0].Width; }
             set { list.Columns[0].Width = value; }
-        }
-
-        /// <summary>The ListView that shows the rows.</summary>
-        public ListView RowList
-        {
-            get { return list; }
-        }
-
-        public object DataSource
-        {
-            get { return dataSource; }
-            set { dataSource = value; RefreshRows(); }
         }
 
         /// <summary>The focused row (the first row once rows exist).</summary>
@@ -78,20 +62,8 @@ namespace DevExpress.XtraVerticalGrid
             }
         }
 
-        public void BeginInit()
-        {
-            initCount++;
-        }
-
-        public void EndInit()
-        {
-            if (initCount > 0)
-                initCount--;
-            RefreshRows();
-        }
-
         /// <summary>The row's value in the record: the bound field, or the row's Value when unbound.</summary>
-        public object GetCellValue(BaseRow row, int recordIndex)
+        private object GetCellValue(BaseRow row, int recordIndex)
         {
             DataTable t = Table();
             string field = row.Properties.FieldName;
@@ -109,23 +81,17 @@ namespace DevExpress.XtraVerticalGrid
             return row.Properties.Format.GetDisplayText(GetCellValue(row, recordIndex));
         }
 
-        /// <summary>Acts as a double click on the focused row.</summary>
-        public void PerformDoubleClick()
-        {
-            OnDoubleClick(EventArgs.Empty);
-        }
-
         private DataTable Table()
         {
-            if (dataSource is DataView)
-                return ((DataView)dataSource).ToTable();
-            return dataSource as DataTable;
+            if (DataSource is DataView)
+                return ((DataView)DataSource).ToTable();
+            return DataSource as DataTable;
         }
 
         /// <summary>Shows each row's caption and display text of the first record.</summary>
-        internal void RefreshRows()
+        internal override void RefreshData()
         {
-            if (initCount > 0)
+            if (Initializing)
                 return;
             list.BeginUpdate();
             list.Items.Clear();
@@ -156,72 +122,19 @@ namespace DevExpress.XtraVerticalGrid
             }
         }
     }
-
-    public class VGridRows : Collection<BaseRow>
-    {
-        private readonly VGridControl grid;
-
-        internal VGridRows(VGridControl grid)
-        {
-            this.grid = grid;
-        }
-
-        public void AddRange(BaseRow[] rows)
-        {
-            foreach (BaseRow r in rows)
-                Add(r);
-        }
-
-        protected override void InsertItem(int index, BaseRow item)
-        {
-            item.Grid = grid;
-            base.InsertItem(index, item);
-            grid.RefreshRows();
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            base.RemoveItem(index);
-            grid.RefreshRows();
-        }
-
-        protected override void ClearItems()
-        {
-            base.ClearItems();
-            grid.RefreshRows();
-        }
-    }
 }
 
 namespace DevExpress.XtraVerticalGrid.Rows
 {
-    public class RowProperties
+    /// <summary>A row's caption, bound field (FieldName) or own Value, and display format.</summary>
+    public class RowProperties : FieldItem
     {
-        private string caption = "";
-        private string fieldName = "";
         private object value;
 
         internal BaseRow Row;
 
-        public RowProperties()
-        {
-            Format.FormatType = FormatType.None;
-        }
-
         public string CustomizationCaption { get; set; }
         public FormatInfo Format { get; } = new FormatInfo();
-
-        public string Caption
-        {
-            get { return caption; }
-            set { caption = value ?? ""; Changed(); }
-        }
-
-        public string FieldName
-        {
-            get { return fieldName; }
-            set { fieldName = value ?? ""; Changed(); }
-        }
 
         /// <summary>The row's value when the grid has no bound field for it.</summary>
         public object Value
@@ -230,10 +143,10 @@ namespace DevExpress.XtraVerticalGrid.Rows
             set { this.value = value; Changed(); }
         }
 
-        private void Changed()
+        internal override void Changed()
         {
             if (Row != null && Row.Grid != null)
-                Row.Grid.RefreshRows();
+                Row.Grid.RefreshData();
         }
     }
 
@@ -247,7 +160,7 @@ namespace DevExpress.XtraVerticalGrid.Rows
 
         public string Name { get; set; } = "";
         public RowProperties Properties { get; private set; }
-        public VGridControl Grid { get; internal set; }
+        internal VGridControl Grid;
     }
 
     public class EditorRow : BaseRow
