@@ -11,6 +11,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.XtraLayout;
 using DevExpress.XtraTab;
 using LORLENO.Public.Common;
 using LORLENO.Public.Editors;
@@ -122,6 +123,34 @@ namespace LORLENO.Public.Tests
             Assert.Equal("12..a", typed);
         }
 
+        [Fact]
+        public void ModulesOpenByNameAndWebToShowsTheStartPage()
+        {
+            Assert.EndsWith("打开窗体失败", Ui.Message(() => Local.OpenBill(Global.FLG_BILL_TYPE_JHRK, "0320260101001")));
+            Assert.EndsWith("打开窗体失败", Ui.Message(() => Local.OpenLog(Global.FLG_BILL_MONEYLOG, "0101")));
+            LayoutControl lc = new LayoutControl();
+            Assert.Equal("打开窗体失败", Ui.Message(() => lc = Local.GetLayout(PopupEdit.Fields.Goods, "01010001")));
+            Assert.Null(lc);
+
+            Global.sAppCode = "aimslite";
+            Global.sVersion = "1.0";
+            Global.tc = new XtraTabControl();
+            Global.tc.TabPages.Add(new XtraTabPage());
+            Global.tc.TabPages.Add(new XtraTabPage());
+            Global.tc.SelectedTabPageIndex = 1;
+            Global.wb = new WebBrowser();
+            try
+            {
+                Assert.Equal("http://studio.example/link.php?app=aimslite&ver=1.0&page=help", Local.GetUrl("help"));
+                Local.WebTo(Local.GetUrl("help"));
+                Assert.Equal(0, Global.tc.SelectedTabPageIndex);
+            }
+            finally
+            {
+                Global.sAppCode = "";
+            }
+        }
+
         /// <summary>A caller's module: a page tb holding a grid gc and a button btnClose.</summary>
         static Control Module(out GridView view)
         {
@@ -150,6 +179,10 @@ namespace LORLENO.Public.Tests
             t.Columns.Add("name");
             t.Rows.Add("01", "螺丝");
             gc.DataSource = t;
+            LayoutControl lc = new LayoutControl();
+            lc.Name = "lc";
+            lc.Root.AddItem("名称", new TextEdit()).Name = "itemName";
+            tb.Controls.Add(lc);
             tb.Controls.Add(close);
             tb.Controls.Add(gc);
             tabs.TabPages.Add(tb);
@@ -191,7 +224,11 @@ namespace LORLENO.Public.Tests
                 GridView again;
                 Control second = Module(out again);
                 ((XtraTabPage)Utils.GetControl(second, "tb")).Text = title;
+                Local.sLayoutPath = dir + "/layout/";
+                Directory.CreateDirectory(Local.sLayoutPath);
+                File.WriteAllText(Local.sLayoutPath + title + ".xml", "<LayoutControl><Item Name=\"itemName\" Text=\"商品名称\"/></LayoutControl>");
                 Local.OpenForm(ref second);
+                Assert.Equal("商品名称", ((LayoutControl)Utils.GetControl(Global.tc, "lc")).Items[1].Text);
                 Assert.Equal(222, again.Columns["code"].Width);
                 Assert.Equal(0, again.Columns["name"].VisibleIndex);
                 Assert.Equal(1, again.Columns["code"].VisibleIndex);
