@@ -24,10 +24,9 @@ namespace LORLENO.Public.Tests
             ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(Here, "SqlServer.exe") + "\" 0 \"" + Dir + "\" " + User + " " + Pass);
             start.UseShellExecute = false;
             start.RedirectStandardOutput = true;
-            start.RedirectStandardError = true;
             server = Process.Start(start);
             string line = server.StandardOutput.ReadLine();
-            if (line == null) throw new Exception(server.StandardError.ReadToEnd());
+            Assert.NotNull(line);
             Source = "127.0.0.1," + line.Substring(line.LastIndexOf(' ') + 1);
             Assert.Equal(0, Core.CreateBookE(Source, Name, User, Pass));
             Open();

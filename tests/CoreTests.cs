@@ -48,9 +48,12 @@ namespace LORLENO.Public.Tests
 
             Assert.Equal(0, Core.CreateBookE(book.Source, "lrcore", Book.User, Book.Pass));
             Assert.True(SQL.Open("lrcore"));
+            System.Data.DataTable dt = null;
             Assert.True(SQL.SQLExec("insert into storeinfo values ('01', '总仓')").Ret);
+            Assert.True(SQL.SQLExec("drop view vstocklist").Ret);
             Assert.Equal(0, Core.UpdateBookE(book.Source, "lrcore", Book.User, Book.Pass));
             Assert.True(SQL.SQLExist("select * from storeinfo"));
+            Assert.True(SQL.SQLQuery("select * from vstocklist", ref dt).Ret);
             Assert.Equal(0, Core.ClearBookE(book.Source, "lrcore", Book.User, Book.Pass));
             Assert.False(SQL.SQLExist("select * from storeinfo"));
             Assert.Equal("12", SQL.SQLValue("select count(*) from subjectinfo"));

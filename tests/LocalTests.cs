@@ -64,15 +64,6 @@ namespace LORLENO.Public.Tests
         }
 
         [Fact]
-        public void SubtreeSqlNamesTheParent()
-        {
-            Assert.Equal("", Local.GetClass(""));
-            Assert.Equal("", Local.GetSubject(""));
-            Assert.StartsWith("with t as (select * from classinfo where cliparent = 01 union all", Local.GetClass("01"));
-            Assert.Contains("subjectinfo where sbiparent = 0402 union all select subjectinfo.* from t", Local.GetSubject("0402"));
-        }
-
-        [Fact]
         public void MessageBoxCaptionsFollowTheLocalizer()
         {
             CultureInfo old = Thread.CurrentThread.CurrentUICulture;
@@ -82,7 +73,8 @@ namespace LORLENO.Public.Tests
                 string[] zh = Captions(new CultureInfo("zh-CN"));
                 string[] en = Captions(new CultureInfo("en-US"));
                 Assert.Equal(new[] { "是(&Y)", "否(&N)" }, zh);
-                Assert.DoesNotContain("是(&Y)", en);
+                DevExpress.XtraEditors.Controls.Localizer plain = new DevExpress.XtraEditors.Controls.Localizer();
+                Assert.Equal(new[] { plain.GetLocalizedString((DevExpress.XtraEditors.Controls.StringId)61), plain.GetLocalizedString((DevExpress.XtraEditors.Controls.StringId)62) }, en);
             }
             finally
             {
@@ -148,6 +140,8 @@ namespace LORLENO.Public.Tests
             finally
             {
                 Global.sAppCode = "";
+                Global.tc = null;
+                Global.wb = null;
             }
         }
 
@@ -194,6 +188,7 @@ namespace LORLENO.Public.Tests
         public void OpenFormAndCloseFormKeepTheGridLayout()
         {
             string dir = Path.Combine(Path.GetTempPath(), "lrgrid-" + Guid.NewGuid().ToString("N"));
+            string gridPath = Local.sGridPath, layoutPath = Local.sLayoutPath;
             Directory.CreateDirectory(dir);
             Local.sGridPath = dir + "/";
             Global.tc = new XtraTabControl();
@@ -236,6 +231,9 @@ namespace LORLENO.Public.Tests
             finally
             {
                 host.Close();
+                Global.tc = null;
+                Local.sGridPath = gridPath;
+                Local.sLayoutPath = layoutPath;
                 Directory.Delete(dir, true);
             }
         }

@@ -91,17 +91,17 @@ namespace LORLENO.Public.Tests
             p.Field = field;
             p.ShowDefault = true;
             Assert.Equal(code + "|" + text, p.Code + "|" + p.Text);
-
             PopupContainerEdit edit = (PopupContainerEdit)p.Controls[0];
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(edit, new object[] { new KeyEventArgs(Keys.Delete) });
+            Assert.Equal("|", p.Code + "|" + p.Text);
+
+            changed = 0;
             edit.ShowPopup();
             Assert.True(edit.IsPopupOpen);
             Pick(edit.Properties.PopupControl, pickCode);
             Assert.False(edit.IsPopupOpen);
             Assert.Equal(pickCode + "|" + pickText, p.Code + "|" + p.Text);
             Assert.True(changed > 0);
-
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(edit, new object[] { new KeyEventArgs(Keys.Delete) });
-            Assert.Equal("|", p.Code + "|" + p.Text);
             p.ReadOnly = true;
             Assert.True(edit.Properties.ReadOnly);
         }

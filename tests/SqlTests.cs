@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Text.RegularExpressions;
 using LORLENO.Public.Common;
 using LORLENO.Public.Data;
@@ -22,10 +23,16 @@ namespace LORLENO.Public.Tests
         public void WrongPasswordIsRefused()
         {
             SQL.Password = "wrong";
-            string shown = Book.MessageBoxText(() => Assert.False(SQL.Open(Book.Name)));
-            Assert.StartsWith("提示:连接数据库失败，", shown);
-            Assert.Contains("Login failed for user 'lrtest'", shown);
-            book.Open();
+            try
+            {
+                string shown = Book.MessageBoxText(() => Assert.False(SQL.Open(Book.Name)));
+                Assert.StartsWith("提示:连接数据库失败，", shown);
+                Assert.Contains("Login failed for user 'lrtest'", shown);
+            }
+            finally
+            {
+                book.Open();
+            }
         }
 
         [Fact]
@@ -59,6 +66,18 @@ namespace LORLENO.Public.Tests
             Assert.Contains("no such table: nosuchtable", bad.Message);
             Assert.False(SQL.SQLQuery("select * from nosuchtable", ref dt).Ret);
             Assert.Equal("", SQL.SQLValue("select * from nosuchtable"));
+        }
+
+        [Fact]
+        public void SubtreeSqlFindsTheDescendants()
+        {
+            Assert.Equal("", Local.GetClass(""));
+            Assert.Equal("", Local.GetSubject(""));
+            DataTable dt = null;
+            Assert.True(SQL.SQLQuery(Local.GetClass("01") + " order by clicode", ref dt).Ret);
+            Assert.Equal(new[] { "0101", "0102" }, dt.Rows.Cast<DataRow>().Select(r => (string)r["clicode"]));
+            Assert.True(SQL.SQLQuery(Local.GetSubject("04") + " order by sbicode", ref dt).Ret);
+            Assert.Equal(new[] { "0402", "040206" }, dt.Rows.Cast<DataRow>().Select(r => (string)r["sbicode"]));
         }
 
         [Fact]

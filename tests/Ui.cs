@@ -11,16 +11,21 @@ namespace LORLENO.Public.Tests
     static class Ui
     {
         /// <summary>Runs show (which opens a modal form); a timer hands the first open form that
-        /// matches to handle, which must close it.</summary>
+        /// matches to handle, which must close it. A modal form that never matches is closed after
+        /// ten seconds, so the run goes on.</summary>
         public static void Modal(Func<Form, bool> match, Action<Form> handle, Action show)
         {
             Exception error = null;
             bool seen = false;
+            int ticks = 0;
             Timer timer = new Timer();
             timer.Interval = 100;
             timer.Tick += (s, e) =>
             {
                 Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(match);
+                if (f == null && ++ticks > 100)
+                    foreach (Form modal in Application.OpenForms.Cast<Form>().Where(m => m.Modal).ToList())
+                        modal.Close();
                 if (f == null)
                     return;
                 timer.Stop();
