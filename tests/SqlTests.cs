@@ -88,6 +88,10 @@ namespace LORLENO.Public.Tests
             Assert.Equal(long.Parse(first) + 1, long.Parse(second));
             Assert.Equal("01010003", Local.GetCode("0101"));
             Assert.Equal("04010001", Local.GetCode("0401"));
+            Result missing = SQL.SQLProc("sp_nosuch", new ProcParam("@code", SqlDbType.VarChar, "01"));
+            Assert.False(missing.Ret);
+            Assert.Contains("sp_nosuch", missing.Message);
+            Assert.Equal("总仓", SQL.SQLValue("select sriname from storeinfo where sricode = '01'"));
         }
     }
 }
