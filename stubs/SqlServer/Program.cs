@@ -2,8 +2,9 @@
 // SQLite file and runs the SQL there (see Sql.cs for the SQL translation and the procedures).
 // Usage: mono SqlServer.exe <port> <datafolder> <user> <password>
 // Port 0 takes a free port; the port in use is printed as "listening on <port>" once ready.
-// This file holds the wire protocol: PRELOGIN (no encryption), LOGIN7 (the one SQL login),
-// SQL batches, RPC calls and the reply tokens; each connection runs on its own thread.
+// This file holds the wire protocol: PRELOGIN (no encryption), LOGIN7 (the one SQL login, needed
+// before anything else), SQL batches, RPC calls, attention and the reply tokens; each connection
+// runs on its own thread.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,6 +65,8 @@ namespace SqlServer
     {
         // Latin1_General (LCID 0x0409, code page 1252), case-insensitive, accent-sensitive
         static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+        // VARCHAR text: one byte per character, '?' for characters above 255
+        static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
         TcpClient client;
         NetworkStream net;
         int packetSize = 4096;
@@ -99,6 +102,8 @@ namespace SqlServer
                         if (!Login(msg))
                             break;
                     }
+                    else if (login == null)
+                        break;
                     else if (type == 0x01)
                         Batch(msg);
                     else if (type == 0x03)
@@ -242,7 +247,6 @@ namespace SqlServer
                 return false;
             }
             login = catalog;
-            EnvChange(1, catalog, "master");
             Token(0xE3, b =>
             {
                 b.Write((byte)7);
@@ -262,8 +266,11 @@ namespace SqlServer
             return true;
         }
 
+        /// <summary>A B_VARCHAR: null is empty, names are cut to 128 characters (the identifier limit).</summary>
         static void BVarChar(BinaryWriter b, string s)
         {
+            s = s ?? "";
+            s = s.Length > 128 ? s.Substring(0, 128) : s;
             b.Write((byte)s.Length);
             b.Write(Encoding.Unicode.GetBytes(s));
         }
@@ -385,60 +392,34 @@ namespace SqlServer
             EndReply();
         }
 
+        /// <summary>Reads one parameter: INTN, or VARCHAR/NVARCHAR of up to 8000 bytes.</summary>
         Param ReadParam(byte[] m, ref int p)
         {
             var prm = new Param();
             prm.Name = Encoding.Unicode.GetString(m, p + 1, m[p] * 2);
             p += 1 + m[p] * 2;
             prm.Status = m[p++];
-            int start = p;
-            byte type = m[p++];
-            if (type == 0x26 || type == 0x68 || type == 0x6D)
+            byte type = m[p];
+            if (type == 0x26)
             {
-                int n = m[++p];
-                p++;
-                if (n == 1 || type == 0x68)
-                    prm.Value = n == 0 ? null : (object)(long)m[p];
-                else if (type == 0x6D && n > 0)
-                    prm.Value = n == 4 ? BitConverter.ToSingle(m, p) : BitConverter.ToDouble(m, p);
-                else if (n > 0)
-                    prm.Value = n == 2 ? BitConverter.ToInt16(m, p) : n == 4 ? BitConverter.ToInt32(m, p) : BitConverter.ToInt64(m, p);
-                prm.TypeInfo = Slice(m, start, 2);
+                prm.TypeInfo = Slice(m, p, 2);
+                int n = m[p + 2];
+                p += 3;
+                if (n > 0)
+                    prm.Value = n == 4 ? BitConverter.ToInt32(m, p) : BitConverter.ToInt64(m, p);
                 p += n;
                 return prm;
             }
-            if (type != 0xA7 && type != 0xAF && type != 0xE7 && type != 0xEF)
+            if ((type != 0xA7 && type != 0xE7) || U16(m, p + 1) == 0xFFFF)
                 throw new SqlError(8016, "Parameter " + prm.Name + " has a type (0x" + type.ToString("X2") + ") this server does not take.");
-            int max = U16(m, p);
-            prm.TypeInfo = Slice(m, start, 8);
-            p += 7;
-            byte[] data = null;
-            if (max == 0xFFFF)
+            prm.TypeInfo = Slice(m, p, 8);
+            int len = U16(m, p + 8);
+            p += 10;
+            if (len != 0xFFFF)
             {
-                // PLP: total length (all ones for NULL), then chunks until a zero-length one
-                if (BitConverter.ToInt64(m, p) != -1)
-                {
-                    var ms = new MemoryStream();
-                    for (p += 8; BitConverter.ToInt32(m, p) > 0; p += 4 + BitConverter.ToInt32(m, p))
-                        ms.Write(m, p + 4, BitConverter.ToInt32(m, p));
-                    data = ms.ToArray();
-                    p += 4;
-                }
-                else
-                    p += 8;
+                prm.Value = (type == 0xE7 ? Encoding.Unicode : Latin1).GetString(m, p, len);
+                p += len;
             }
-            else
-            {
-                int n = U16(m, p);
-                p += 2;
-                if (n != 0xFFFF)
-                {
-                    data = Slice(m, p, n);
-                    p += n;
-                }
-            }
-            if (data != null)
-                prm.Value = type >= 0xE7 ? Encoding.Unicode.GetString(data) : Latin1(data);
             return prm;
         }
 
@@ -447,14 +428,6 @@ namespace SqlServer
             var b = new byte[n];
             Array.Copy(m, p, b, 0, n);
             return b;
-        }
-
-        static string Latin1(byte[] data)
-        {
-            var c = new char[data.Length];
-            for (int i = 0; i < c.Length; i++)
-                c[i] = (char)data[i];
-            return new string(c);
         }
 
         /// <summary>RETURNSTATUS, one RETURNVALUE per output parameter (echoing its type), DONEPROC.</summary>
@@ -470,8 +443,6 @@ namespace SqlServer
                 object v = prm.Value;
                 if (row != null && row.ContainsKey(prm.Name.TrimStart('@')))
                     v = row[prm.Name.TrimStart('@')];
-                if (v == DBNull.Value)
-                    v = null;
                 w.Write((byte)0xAC);
                 w.Write((ushort)i);
                 BVarChar(w, prm.Name);
@@ -479,23 +450,7 @@ namespace SqlServer
                 w.Write(0);
                 w.Write((ushort)0x0001);
                 w.Write(prm.TypeInfo);
-                byte type = prm.TypeInfo[0];
-                if (type < 0xA0)
-                {
-                    WriteFixed(type, prm.TypeInfo[1], v);
-                    continue;
-                }
-                byte[] data = null;
-                if (v != null && type >= 0xE7)
-                    data = Encoding.Unicode.GetBytes(Text(v));
-                else if (v != null)
-                {
-                    string s = Text(v);
-                    data = new byte[s.Length];
-                    for (int k = 0; k < s.Length; k++)
-                        data[k] = s[k] < 256 ? (byte)s[k] : (byte)'?';
-                }
-                WriteChars(data, U16(prm.TypeInfo, 1));
+                WriteValue(prm.TypeInfo[0], prm.TypeInfo.Length == 2 ? prm.TypeInfo[1] : U16(prm.TypeInfo, 1), v);
             }
             Done(0xFE, 0, 0);
         }
@@ -515,74 +470,67 @@ namespace SqlServer
                 r.GetValues(v);
                 rows.Add(v);
             }
-            var kinds = new int[n];
+            var types = new byte[n];
             var sizes = new int[n];
             w.Write((byte)0x81);
             w.Write((ushort)n);
             for (int i = 0; i < n; i++)
             {
+                int kind = 0;
                 sizes[i] = 4;
                 foreach (object[] row in rows)
                 {
                     object v = row[i];
                     int k = v == null || v is DBNull ? 0 : v is long || v is int || v is short || v is byte || v is bool ? 1 : v is double || v is float || v is decimal ? 2 : 3;
-                    kinds[i] = Math.Max(kinds[i], k);
+                    kind = Math.Max(kind, k);
                     if (k == 1 && (Convert.ToInt64(v) > int.MaxValue || Convert.ToInt64(v) < int.MinValue))
                         sizes[i] = 8;
                     if (k == 3 && Text(v).Length > 4000)
                         sizes[i] = 0xFFFF;
                 }
-                if (kinds[i] == 0)
+                if (kind == 0)
                 {
                     string t = r.GetDataTypeName(i).ToUpperInvariant();
-                    kinds[i] = t.Contains("INT") ? 1 : t.Contains("REAL") || t.Contains("FLOA") || t.Contains("DOUB") || t.Contains("NUM") || t.Contains("DEC") || t.Contains("MONEY") ? 2 : 3;
+                    kind = t.Contains("INT") ? 1 : t.Contains("REAL") || t.Contains("FLOA") || t.Contains("DOUB") || t.Contains("NUM") || t.Contains("DEC") || t.Contains("MONEY") ? 2 : 3;
                 }
+                types[i] = kind == 1 ? (byte)0x26 : kind == 2 ? (byte)0x6D : (byte)0xE7;
+                sizes[i] = kind == 2 ? 8 : kind == 3 && sizes[i] != 0xFFFF ? 8000 : sizes[i];
                 w.Write(0);
                 w.Write((ushort)0x0001);
-                if (kinds[i] == 1)
-                    w.Write(new byte[] { 0x26, (byte)sizes[i] });
-                else if (kinds[i] == 2)
-                    w.Write(new byte[] { 0x6D, 8 });
-                else
+                w.Write(types[i]);
+                if (kind == 3)
                 {
-                    w.Write((byte)0xE7);
-                    w.Write((ushort)(sizes[i] == 0xFFFF ? 0xFFFF : 8000));
+                    w.Write((ushort)sizes[i]);
                     w.Write(Collation);
                 }
+                else
+                    w.Write((byte)sizes[i]);
                 BVarChar(w, r.GetName(i));
             }
             foreach (object[] row in rows)
             {
                 w.Write((byte)0xD1);
                 for (int i = 0; i < n; i++)
-                {
-                    object v = row[i] is DBNull ? null : row[i];
-                    if (kinds[i] == 3)
-                        WriteChars(v == null ? null : Encoding.Unicode.GetBytes(Text(v)), sizes[i] == 0xFFFF ? 0xFFFF : 8000);
-                    else
-                        WriteFixed(kinds[i] == 1 ? (byte)0x26 : (byte)0x6D, kinds[i] == 1 ? sizes[i] : 8, v);
-                }
+                    WriteValue(types[i], sizes[i], row[i]);
             }
             Done(token, 0x11, rows.Count, 0xC1);
         }
 
-        /// <summary>An INTN, BITN or FLTN value: its length (0 for NULL), then its bytes.</summary>
-        void WriteFixed(byte type, int width, object v)
+        /// <summary>
+        /// One value of a type: INTN (4 or 8) or FLTN 8 as its length (0 for NULL) and bytes; VARCHAR or
+        /// NVARCHAR as PLP when max is 0xFFFF, else a two-byte length (0xFFFF for NULL) and bytes.
+        /// </summary>
+        void WriteValue(byte type, int max, object v)
         {
-            w.Write((byte)(v == null ? 0 : width));
-            if (v == null)
+            v = v is DBNull ? null : v;
+            if (type < 0xA0)
+            {
+                w.Write((byte)(v == null ? 0 : max));
+                if (v != null)
+                    w.Write(type == 0x6D ? BitConverter.GetBytes(Convert.ToDouble(v)) : max == 4 ? BitConverter.GetBytes(Convert.ToInt32(v)) : BitConverter.GetBytes(Convert.ToInt64(v)));
                 return;
-            if (width == 1)
-                w.Write(Convert.ToByte(v));
-            else if (type == 0x6D)
-                w.Write(width == 4 ? BitConverter.GetBytes(Convert.ToSingle(v)) : BitConverter.GetBytes(Convert.ToDouble(v)));
-            else
-                w.Write(width == 2 ? BitConverter.GetBytes(Convert.ToInt16(v)) : width == 4 ? BitConverter.GetBytes(Convert.ToInt32(v)) : BitConverter.GetBytes(Convert.ToInt64(v)));
-        }
-
-        /// <summary>A string value: PLP when max is 0xFFFF, else a two-byte length; null is NULL.</summary>
-        void WriteChars(byte[] data, int max)
-        {
+            }
+            byte[] data = v == null ? null : (type == 0xE7 ? Encoding.Unicode : Latin1).GetBytes(Text(v));
             if (max == 0xFFFF)
             {
                 w.Write(data == null ? -1L : data.Length);
