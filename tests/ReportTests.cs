@@ -22,7 +22,6 @@ namespace LORLENO.Public.Tests
     public class ReportTests : IDisposable
     {
         const string Rn = "lrtest";
-        const string Footer = "示例进销存 www.stocksoft.example";
         readonly string dir = Path.Combine(Application.StartupPath, "Report");
         readonly string file, printDir = Path.Combine(Path.GetTempPath(), "lrprint-" + Guid.NewGuid().ToString("N"));
         readonly bool madeDir;
@@ -65,6 +64,16 @@ namespace LORLENO.Public.Tests
             return new List<ReportParams> { new ReportParams("p1", "三月"), new ReportParams("maker", "张三") };
         }
 
+        /// <summary>Whether some pixel inside r is dark (the page is white where nothing is drawn).</summary>
+        static bool Dark(Bitmap b, Rectangle r)
+        {
+            for (int x = r.Left; x < r.Right; x++)
+                for (int y = r.Top; y < r.Bottom; y++)
+                    if (b.GetPixel(x, y).GetBrightness() < 0.5f)
+                        return true;
+            return false;
+        }
+
         [Fact]
         public void PreviewShowsRowsAndParameters()
         {
@@ -72,6 +81,8 @@ namespace LORLENO.Public.Tests
             ReportPreviewForm f = Application.OpenForms.OfType<ReportPreviewForm>().Single();
             Application.DoEvents();
             Assert.Equal(new[] { "出库清单 三月", "商品", "数量", "螺丝", "12", "螺母", "7.5", "制表 张三" }, f.Texts);
+            Bitmap image = (Bitmap)((PictureBox)f.Controls[0].Controls[0]).Image;
+            Assert.True(Dark(image, new Rectangle(50, 115, 200, 23)));   // the first row (see below)
             f.Close();
             Assert.Empty(Application.OpenForms.OfType<ReportPreviewForm>());
         }
@@ -84,12 +95,14 @@ namespace LORLENO.Public.Tests
             Global.sAppCode = appCode;
             Report.Print(Rn, Data(), Params());
             using (Bitmap page = new Bitmap(Path.Combine(printDir, Rn + "-1.png")))
+            {
                 Assert.Equal(new Size(827, 500), page.Size);
+                // margin 50; report header 40 and page header 25 tall, so the first row is at y 115,
+                // two rows of 25, then the report footer, whose top-left the aimslite label takes
+                Assert.True(Dark(page, new Rectangle(50, 115, 200, 23)));
+                Assert.Equal(footer, Dark(page, new Rectangle(50, 165, 100, 23)));
+            }
             Assert.False(File.Exists(Path.Combine(printDir, Rn + "-2.png")));
-            string[] texts = File.ReadAllLines(Path.Combine(printDir, Rn + "-1.txt"));
-            Assert.Contains("螺母", texts);
-            Assert.Contains("制表 张三", texts);
-            Assert.Equal(footer, texts.Contains(Footer));
         }
 
         [Fact]

@@ -1,7 +1,7 @@
 // Stand-in for the DevExpress WinForms suite (XtraReports end-user designer): a form listing the
-// opened report's labels (band, text, position, size) in an editable grid beside a picture of the
-// first filled page; OK writes the labels back and saves the report to FileName in the template
-// form of XtraReport.cs, Cancel leaves the file alone.
+// opened report's labels (band, text, position, size) in a grid where only the text is editable,
+// beside a picture of the first filled page; OK writes the texts back and saves the report to
+// FileName in the template form of XtraReport.cs, Cancel leaves the file alone.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -12,9 +12,10 @@ namespace DevExpress.XtraReports.UserDesigner
     public class XRDesignForm : Form
     {
         public string FileName;
-        public XtraReport Report;
+        XtraReport report;
         public readonly DataGridView Grid = new DataGridView();
-        public readonly Button btnOK = new Button(), btnCancel = new Button();
+        public readonly Button btnOK = new Button();
+        readonly Button btnCancel = new Button();
         readonly PictureBox picture = new PictureBox();
 
         public XRDesignForm()
@@ -26,8 +27,7 @@ namespace DevExpress.XtraReports.UserDesigner
             Grid.AllowUserToAddRows = false;
             Grid.AllowUserToDeleteRows = false;
             foreach (string c in new[] { "Band", "Text", "X", "Y", "Width", "Height" })
-                Grid.Columns.Add(c, c);
-            Grid.Columns["Band"].ReadOnly = true;
+                Grid.Columns[Grid.Columns.Add(c, c)].ReadOnly = c != "Text";
             Grid.Columns["Text"].Width = 200;
             Grid.CellEndEdit += (s, e) => Apply();
             Panel right = new Panel();
@@ -41,7 +41,7 @@ namespace DevExpress.XtraReports.UserDesigner
             buttons.Height = 36;
             btnOK.Text = "OK";
             btnCancel.Text = "Cancel";
-            btnOK.Click += (s, e) => { Apply(); Report.SaveLayout(FileName); DialogResult = DialogResult.OK; };
+            btnOK.Click += (s, e) => { Apply(); report.SaveLayout(FileName); DialogResult = DialogResult.OK; };
             btnCancel.Click += (s, e) => DialogResult = DialogResult.Cancel;
             buttons.Controls.Add(btnCancel);
             buttons.Controls.Add(btnOK);
@@ -54,7 +54,7 @@ namespace DevExpress.XtraReports.UserDesigner
 
         public void OpenReport(XtraReport report)
         {
-            Report = report;
+            this.report = report;
             Text += " - " + report.Name;
             Grid.Rows.Clear();
             foreach (Band b in report.Bands)
@@ -63,16 +63,11 @@ namespace DevExpress.XtraReports.UserDesigner
             ShowPage();
         }
 
-        /// <summary>Writes the grid's values into the report's labels and redraws the page.</summary>
-        public void Apply()
+        /// <summary>Writes the grid's texts into the report's labels and redraws the page.</summary>
+        void Apply()
         {
             foreach (DataGridViewRow r in Grid.Rows)
-            {
-                XRLabel l = (XRLabel)r.Tag;
-                l.Text = Convert.ToString(r.Cells["Text"].Value);
-                l.LocationF = new PointF(Convert.ToSingle(r.Cells["X"].Value), Convert.ToSingle(r.Cells["Y"].Value));
-                l.SizeF = new SizeF(Convert.ToSingle(r.Cells["Width"].Value), Convert.ToSingle(r.Cells["Height"].Value));
-            }
+                ((XRLabel)r.Tag).Text = Convert.ToString(r.Cells["Text"].Value);
             ShowPage();
         }
 
@@ -80,8 +75,15 @@ namespace DevExpress.XtraReports.UserDesigner
         {
             if (picture.Image != null)
                 picture.Image.Dispose();
-            var pages = Report.CreatePages();
-            picture.Image = pages.Count > 0 ? Report.RenderPage(pages[0]) : null;
+            var pages = report.CreatePages();
+            picture.Image = pages.Count > 0 ? report.RenderPage(pages[0]) : null;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && picture.Image != null)
+                picture.Image.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

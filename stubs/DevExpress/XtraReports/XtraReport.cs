@@ -12,22 +12,18 @@
 //     <Band Kind="ReportFooter" Height="30"> ... </Band>
 //   </Report>
 // Units are 1/100 inch (one preview pixel). Band kinds: ReportHeader (once, first page), PageHeader
-// and PageFooter (every page), Detail (once per row of DataSource; once if there is no
-// DataSource), ReportFooter (once, after the last row). Sizes, positions and Type are optional.
+// (every page), Detail (once per row of DataSource; once if there is no DataSource), ReportFooter
+// (once, after the last row). Sizes, positions and Type are optional.
 // In a label's text, [name] is the field `name` of the row being printed (outside Detail: the
-// first row) and [?name] the value of parameter `name`; an unknown name is left as written.
-// Dates print as yyyy-MM-dd (with the time when it is not midnight).
-// Print() stands in for the printer: it runs a System.Drawing.Printing.PrintDocument's page loop
-// on bitmaps (see PageDocument) and writes each page as <name>-<n>.png, with its filled texts in
-// <name>-<n>.txt (one per line), into the folder named by the environment variable
-// LORLENO_PRINT_DIR (default: Print beside the program).
+// first row; empty when the table has no rows) and [?name] the value of parameter `name`; an
+// unknown name is left as written. Dates print as yyyy-MM-dd (with the time when not midnight).
+// Print() stands in for the printer: it writes each page as <name>-<n>.png into the folder named
+// by the environment variable LORLENO_PRINT_DIR (default: Print beside the program).
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Data;
 using System.Drawing;
 using System.Drawing.Imaging;
-using System.Drawing.Printing;
 using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -43,24 +39,18 @@ namespace DevExpress.XtraReports.Parameters
         public object Value;
     }
 
-    public class ParameterCollection : Collection<Parameter>
+    public class ParameterCollection : List<Parameter>
     {
         public Parameter this[string name]
         {
-            get
-            {
-                foreach (Parameter p in this)
-                    if (p.Name == name)
-                        return p;
-                return null;
-            }
+            get { return Find(p => p.Name == name); }
         }
     }
 }
 
 namespace DevExpress.XtraReports.UI
 {
-    public enum BandKind { ReportHeader, PageHeader, Detail, ReportFooter, PageFooter }
+    public enum BandKind { ReportHeader, PageHeader, Detail, ReportFooter }
 
     public class XRLabel
     {
@@ -72,7 +62,7 @@ namespace DevExpress.XtraReports.UI
     public class Band
     {
         public BandKind Kind;
-        public float HeightF = 25;
+        internal float HeightF = 25;
         public readonly List<XRLabel> Controls = new List<XRLabel>();
     }
 
@@ -86,7 +76,7 @@ namespace DevExpress.XtraReports.UI
     }
 
     /// <summary>One laid-out page: where each label goes and its filled text.</summary>
-    public class ReportPage
+    class ReportPage
     {
         public readonly List<RectangleF> Bounds = new List<RectangleF>();
         public readonly List<string> Texts = new List<string>();
@@ -94,13 +84,13 @@ namespace DevExpress.XtraReports.UI
 
     public class XtraReport
     {
-        public string Name = "";
+        static readonly Font font = new Font(FontFamily.GenericSansSerif, 9.75f);
+        internal string Name = "";
         public object DataSource;
         public bool RequestParameters = true;   // the stand-in never prompts; callers set false
-        public float PageWidth = 827, PageHeight = 1169, Margin = 50;
+        float PageWidth = 827, PageHeight = 1169, Margin = 50;
         public readonly ParameterCollection Parameters = new ParameterCollection();
         public readonly BandCollection Bands = new BandCollection();
-        public Font Font = new Font(FontFamily.GenericSansSerif, 9.75f);
 
         public static XtraReport FromFile(string path, bool loadState)
         {
@@ -146,7 +136,7 @@ namespace DevExpress.XtraReports.UI
         }
 
         /// <summary>Writes the report (bands, labels as written, parameters) in the template form.</summary>
-        public void SaveLayout(string path)
+        internal void SaveLayout(string path)
         {
             XmlDocument doc = new XmlDocument();
             XmlElement root = doc.CreateElement("Report");
@@ -183,15 +173,15 @@ namespace DevExpress.XtraReports.UI
         }
 
         /// <summary>Fills [field] from the row and [?name] from the parameters.</summary>
-        public string Fill(string text, DataRow row)
+        string Fill(string text, DataRow row)
         {
             return Regex.Replace(text ?? "", @"\[(\?)?([^\[\]]+)\]", m =>
             {
                 string name = m.Groups[2].Value;
                 if (m.Groups[1].Success)
                     return Parameters[name] == null ? m.Value : Format(Parameters[name].Value);
-                if (row != null && row.Table.Columns.Contains(name))
-                    return Format(row[name]);
+                if (DataSource is DataTable t && t.Columns.Contains(name))
+                    return row == null ? "" : Format(row[name]);
                 return m.Value;
             });
         }
@@ -207,26 +197,26 @@ namespace DevExpress.XtraReports.UI
         }
 
         /// <summary>Lays the bands out on pages, breaking a page when the next band does not fit.</summary>
-        public List<ReportPage> CreatePages()
+        internal List<ReportPage> CreatePages()
         {
             List<KeyValuePair<Band, DataRow>> seq = new List<KeyValuePair<Band, DataRow>>();
+            void add(Band band, DataRow row)
+            {
+                if (band != null)
+                    seq.Add(new KeyValuePair<Band, DataRow>(band, row));
+            }
             DataTable t = DataSource as DataTable;
             DataRow first = t != null && t.Rows.Count > 0 ? t.Rows[0] : null;
-            if (Bands[BandKind.ReportHeader] != null)
-                seq.Add(new KeyValuePair<Band, DataRow>(Bands[BandKind.ReportHeader], first));
-            if (Bands[BandKind.Detail] != null)
-            {
-                if (t == null)
-                    seq.Add(new KeyValuePair<Band, DataRow>(Bands[BandKind.Detail], null));
-                else
-                    foreach (DataRow r in t.Rows)
-                        seq.Add(new KeyValuePair<Band, DataRow>(Bands[BandKind.Detail], r));
-            }
-            if (Bands[BandKind.ReportFooter] != null)
-                seq.Add(new KeyValuePair<Band, DataRow>(Bands[BandKind.ReportFooter], first));
+            add(Bands[BandKind.ReportHeader], first);
+            if (t == null)
+                add(Bands[BandKind.Detail], null);
+            else
+                foreach (DataRow r in t.Rows)
+                    add(Bands[BandKind.Detail], r);
+            add(Bands[BandKind.ReportFooter], first);
 
-            Band ph = Bands[BandKind.PageHeader], pf = Bands[BandKind.PageFooter];
-            float bottom = PageHeight - Margin - (pf == null ? 0 : pf.HeightF);
+            Band ph = Bands[BandKind.PageHeader];
+            float bottom = PageHeight - Margin;
             List<ReportPage> pages = new List<ReportPage>();
             ReportPage page = null;
             float y = 0, top = 0;
@@ -235,8 +225,6 @@ namespace DevExpress.XtraReports.UI
                 bool rh = kv.Key.Kind == BandKind.ReportHeader;   // comes before the page header
                 if (page == null || (y + kv.Key.HeightF > bottom && y > top))
                 {
-                    if (page != null && pf != null)
-                        Place(page, pf, first, bottom);
                     page = new ReportPage();
                     pages.Add(page);
                     y = Margin;
@@ -248,8 +236,6 @@ namespace DevExpress.XtraReports.UI
                 if (rh && ph != null)
                     top = y = Place(page, ph, first, y);
             }
-            if (page != null && pf != null)
-                Place(page, pf, first, bottom);
             return pages;
         }
 
@@ -263,23 +249,17 @@ namespace DevExpress.XtraReports.UI
             return y + band.HeightF;
         }
 
-        /// <summary>Draws one page; used by the preview (on a bitmap) and by Print.</summary>
-        public void DrawPage(Graphics g, ReportPage page)
-        {
-            using (StringFormat f = new StringFormat(StringFormatFlags.LineLimit))   // wrap, whole lines only
-                for (int i = 0; i < page.Texts.Count; i++)
-                    g.DrawString(page.Texts[i], Font, Brushes.Black, page.Bounds[i], f);
-        }
-
         /// <summary>A page as a white bitmap, one pixel per 1/100 inch.</summary>
-        public Bitmap RenderPage(ReportPage page)
+        internal Bitmap RenderPage(ReportPage page)
         {
             Bitmap b = new Bitmap((int)PageWidth, (int)PageHeight);
             b.SetResolution(100, 100);
             using (Graphics g = Graphics.FromImage(b))
+            using (StringFormat f = new StringFormat(StringFormatFlags.LineLimit))   // wrap, whole lines only
             {
                 g.Clear(Color.White);
-                DrawPage(g, page);
+                for (int i = 0; i < page.Texts.Count; i++)
+                    g.DrawString(page.Texts[i], font, Brushes.Black, page.Bounds[i], f);
             }
             return b;
         }
@@ -292,70 +272,24 @@ namespace DevExpress.XtraReports.UI
 
         public void Print()
         {
-            List<ReportPage> pages = CreatePages();
-            PageDocument pd = new PageDocument();
-            pd.DocumentName = Name;
-            int n = 0;
-            pd.PrintPage += (s, e) =>
-            {
-                if (n < pages.Count)
-                    DrawPage(e.Graphics, pages[n]);
-                n++;
-                e.HasMorePages = n < pages.Count;
-            };
             string dir = Environment.GetEnvironmentVariable("LORLENO_PRINT_DIR");
             if (string.IsNullOrEmpty(dir))
                 dir = Path.Combine(Application.StartupPath, "Print");
             Directory.CreateDirectory(dir);
-            List<Bitmap> images = pd.PrintToBitmaps((int)PageWidth, (int)PageHeight);
-            for (int i = 0; i < images.Count; i++)
-            {
-                string file = Path.Combine(dir, Name + "-" + (i + 1));
-                images[i].Save(file + ".png", ImageFormat.Png);
-                images[i].Dispose();
-                File.WriteAllLines(file + ".txt", i < pages.Count ? pages[i].Texts.ToArray() : new string[0]);
-            }
-        }
-    }
-
-    /// <summary>Runs a PrintDocument's page loop (BeginPrint, PrintPage until HasMorePages is false,
-    /// EndPrint) on white bitmaps, as PreviewPrintController does; that controller and Print()
-    /// refuse to start while no printer is installed, and here there is none.</summary>
-    class PageDocument : PrintDocument
-    {
-        public List<Bitmap> PrintToBitmaps(int width, int height)
-        {
-            List<Bitmap> list = new List<Bitmap>();
-            Rectangle bounds = new Rectangle(0, 0, width, height);
-            OnBeginPrint(new PrintEventArgs());
-            PrintPageEventArgs e;
-            do
-            {
-                Bitmap b = new Bitmap(width, height);
-                b.SetResolution(100, 100);
-                using (Graphics g = Graphics.FromImage(b))
-                {
-                    g.Clear(Color.White);
-                    e = new PrintPageEventArgs(g, bounds, bounds, DefaultPageSettings);
-                    OnPrintPage(e);
-                }
-                list.Add(b);
-            }
-            while (e.HasMorePages && !e.Cancel);
-            OnEndPrint(new PrintEventArgs());
-            return list;
+            List<ReportPage> pages = CreatePages();
+            for (int i = 0; i < pages.Count; i++)
+                using (Bitmap b = RenderPage(pages[i]))
+                    b.Save(Path.Combine(dir, Name + "-" + (i + 1) + ".png"), ImageFormat.Png);
         }
     }
 
     /// <summary>The preview window: the page images one under another; Texts holds the filled texts.</summary>
     public class ReportPreviewForm : Form
     {
-        public readonly XtraReport Report;
         public readonly List<string> Texts = new List<string>();
 
         public ReportPreviewForm(XtraReport report)
         {
-            Report = report;
             Text = "Preview - " + report.Name;
             Size = new Size(900, 700);
             Panel panel = new Panel();
