@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
-using System.Windows.Forms;
 using LORLENO.Public.Common;
 using LORLENO.Public.Data;
 using Xunit;
@@ -49,22 +47,6 @@ namespace LORLENO.Public.Tests
             server.Kill();
             server.WaitForExit();
             Directory.Delete(Dir, true);
-        }
-
-        /// <summary>Runs show, closes the WinForms message box it opens and returns its caption
-        /// and text.</summary>
-        public static string MessageBoxText(Action show)
-        {
-            string text = null;
-            Ui.Modal(f => f.GetType().Name == "MessageBoxForm", f =>
-            {
-                foreach (FieldInfo fi in f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-                    if (fi.FieldType == typeof(string) && text == null)
-                        text = (string)fi.GetValue(f);
-                text = f.Text + ":" + text;
-                f.Close();
-            }, show);
-            return text;
         }
     }
 

@@ -25,8 +25,8 @@ namespace LORLENO.Public.Tests
             SQL.Password = "wrong";
             try
             {
-                string shown = Book.MessageBoxText(() => Assert.False(SQL.Open(Book.Name)));
-                Assert.StartsWith("提示:连接数据库失败，", shown);
+                string shown = Ui.Message(() => Assert.False(SQL.Open(Book.Name)));
+                Assert.StartsWith("连接数据库失败，", shown);
                 Assert.Contains("Login failed for user 'lrtest'", shown);
             }
             finally

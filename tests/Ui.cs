@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -48,13 +49,16 @@ namespace LORLENO.Public.Tests
                 throw error;
         }
 
-        /// <summary>Runs show, closes the message box it opens and returns the box's text.</summary>
+        /// <summary>Runs show, closes the message box it opens (an XtraMessageBox, or mono's own
+        /// MessageBox, whose text is its first private string field) and returns the box's text.</summary>
         public static string Message(Action show)
         {
             string text = null;
-            Modal(f => f.Name == "XtraMessageBoxForm", f =>
+            Modal(f => f.Name == "XtraMessageBoxForm" || f.GetType().Name == "MessageBoxForm", f =>
             {
-                text = f.Controls["message"].Text;
+                Control label = f.Controls["message"];
+                text = label != null ? label.Text : f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Where(fi => fi.FieldType == typeof(string)).Select(fi => (string)fi.GetValue(f)).First();
                 f.Close();
             }, show);
             return text;
