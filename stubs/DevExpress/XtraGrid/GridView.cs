@@ -366,6 +366,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                     gc.Name = c.Name.Length > 0 ? c.Name : c.FieldName;
                     gc.HeaderText = c.Caption.Length > 0 ? c.Caption : c.FieldName;
                     gc.Width = Math.Max(c.Width, 5);
+                    gc.FillWeight = gc.Width;
                     gc.MinimumWidth = 20;
                     gc.ReadOnly = !OptionsBehavior.Editable || !c.OptionsColumn.AllowEdit || c.ColumnEdit != null;
                     gc.SortMode = DataGridViewColumnSortMode.NotSortable;
@@ -454,6 +455,8 @@ namespace DevExpress.XtraGrid.Views.Grid
         private void Grid_CellClick(object sender, DataGridViewCellEventArgs e)
         {
             GridColumn c = ColumnAt(e.ColumnIndex);
+            if (activeEditor != null && (c != editorColumn || e.RowIndex != editorRow))
+                CloseEditor(true);
             if (c != null && e.RowIndex >= 0 && c.ColumnEdit != null && activeEditor == null)
             {
                 FocusedColumn = c;
