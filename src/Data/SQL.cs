@@ -53,6 +53,20 @@ namespace LORLENO.Public.Data
         { }
 
         /// <summary>
+        /// 异常信息：服务器的每条错误只出现一次（Mono 的 SqlException.Message 把每条错误重复一遍）
+        /// </summary>
+        private static string GetMessage(Exception ex)
+        {
+            SqlException se = ex as SqlException;
+            if (se == null || se.Errors.Count == 0)
+                return ex.Message;
+            string[] msg = new string[se.Errors.Count];
+            for (int i = 0; i < msg.Length; i++)
+                msg[i] = se.Errors[i].Message;
+            return string.Join(Environment.NewLine, msg);
+        }
+
+        /// <summary>
         /// 数据库初始化方法
         /// </summary>
         /// <param name="cata">数据库</param>
@@ -90,7 +104,7 @@ namespace LORLENO.Public.Data
             }
             catch (Exception ex)
             {
-                System.Windows.Forms.MessageBox.Show("连接数据库失败，" + ex.Message, "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                System.Windows.Forms.MessageBox.Show("连接数据库失败，" + GetMessage(ex), "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                 return false;
             }
             return true;
@@ -153,8 +167,8 @@ namespace LORLENO.Public.Data
             }
             catch (Exception ex)
             {
-                Utils.WriteLog("SQQ:: [FAILURE] " + ex.Message);
-                return new Result(false, ex.Message);
+                Utils.WriteLog("SQQ:: [FAILURE] " + GetMessage(ex));
+                return new Result(false, GetMessage(ex));
             }
         }
 
@@ -206,8 +220,8 @@ namespace LORLENO.Public.Data
             }
             catch (Exception ex)
             {
-                Utils.WriteLog("SQQ:: [FAILURE] " + ex.Message);
-                return new Result(false, ex.Message);
+                Utils.WriteLog("SQQ:: [FAILURE] " + GetMessage(ex));
+                return new Result(false, GetMessage(ex));
             }
         }
 
@@ -240,8 +254,8 @@ namespace LORLENO.Public.Data
             }
             catch (Exception ex)
             {
-                Utils.WriteLog("SQQ:: [FAILURE] " + ex.Message);
-                return new Result(false, ex.Message);
+                Utils.WriteLog("SQQ:: [FAILURE] " + GetMessage(ex));
+                return new Result(false, GetMessage(ex));
             }
         }
 
@@ -294,7 +308,7 @@ namespace LORLENO.Public.Data
             }
             catch (Exception ex)      //捕获获取数据失败的异常信息 
             {
-                Utils.WriteLog("SQV:: [FAILURE]" + ex.Message);
+                Utils.WriteLog("SQV:: [FAILURE]" + GetMessage(ex));
                 return "";
             }
         }
@@ -349,8 +363,8 @@ namespace LORLENO.Public.Data
             }
             catch (Exception ex)
             {
-                Utils.WriteLog("SQV:: [FAILURE]" + ex.Message);
-                return new Result(false, ex.Message);
+                Utils.WriteLog("SQV:: [FAILURE]" + GetMessage(ex));
+                return new Result(false, GetMessage(ex));
             }
         }
 
@@ -398,7 +412,7 @@ namespace LORLENO.Public.Data
             }
             catch (Exception ex)
             {
-                Utils.WriteLog("SQE:: [FAILURE]" + ex.Message);
+                Utils.WriteLog("SQE:: [FAILURE]" + GetMessage(ex));
                 return false;
             }
         }
@@ -434,8 +448,8 @@ namespace LORLENO.Public.Data
             }
             catch (Exception ex)
             {
-                Utils.WriteLog("SQC:: [FAILURE]" + ex.Message);
-                return new Result(false, ex.Message);
+                Utils.WriteLog("SQC:: [FAILURE]" + GetMessage(ex));
+                return new Result(false, GetMessage(ex));
             }
         }
 
@@ -570,8 +584,8 @@ namespace LORLENO.Public.Data
             }
             catch (Exception ex)
             {
-                Utils.WriteLog("SQP:: [FAILURE]" + ex.Message);
-                return new Result(false, ex.Message);
+                Utils.WriteLog("SQP:: [FAILURE]" + GetMessage(ex));
+                return new Result(false, GetMessage(ex));
             }
         }
     }
