@@ -123,8 +123,10 @@ create view if not exists vmoneylist as
 create view if not exists vstocklist as
     select gsigoods as stlgoods, gsistore as stlstore, sum(gsinum) as stlnum
     from vnormalbill, goodsitem where trbcode = gsibill group by gsigoods, gsistore;
+-- gdicost: the average cost price, weighted by quantity, of the incoming lines of normal bills
 create view if not exists vgoodsinfo as
-    select goodsinfo.*, ifnull((select avg(gsiprice) from goodsitem where gsigoods = gdicode), 0) as gdicost
+    select goodsinfo.*, ifnull((select sum(gsinum * gsiprice) / sum(gsinum) from vnormalbill, goodsitem
+        where trbcode = gsibill and gsigoods = gdicode and gsinum > 0), 0) as gdicost
     from goodsinfo;
 go
 
