@@ -225,6 +225,10 @@ namespace LORLENO.Public.Tests
                 Local.OpenForm(ref second);
                 Assert.Equal("商品名称", ((LayoutControl)Utils.GetControl(Global.tc, "lc")).Items[1].Text);
                 Assert.Equal(222, again.Columns["code"].Width);
+                GridControl shown = (GridControl)Utils.GetControl(Global.tc, "gc");
+                shown.Width = 600;
+                DataGridView shownGrid = shown.Controls.OfType<DataGridView>().First();
+                Assert.True(shownGrid.Columns["code"].Width > 2 * shownGrid.Columns["name"].Width, "the restored widths are shown");
                 Assert.Equal(0, again.Columns["name"].VisibleIndex);
                 Assert.Equal(1, again.Columns["code"].VisibleIndex);
             }

@@ -9,6 +9,7 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraVerticalGrid;
+using LORLENO.Public.Data;
 using LORLENO.Public.Editors;
 using LORLENO.Public.Panels;
 using Xunit;
@@ -120,6 +121,8 @@ namespace LORLENO.Public.Tests
             ButtonEdit query = Find<ButtonEdit>(g);
             query.Text = "六角";
             Assert.Equal("01020001", ((DataRowView)view.GetRow(0))["gdicode"]);
+            Control glyph = query.Controls.Cast<Control>().First(c => c.Tag == query.Properties.Buttons[2]);
+            Assert.True(query.GetPositionFromCharIndex(0).X >= glyph.Right, "the text starts under the left button");
             Assert.Equal(1, view.RowCount);
             query.PerformClick(query.Properties.Buttons[0]);
             Assert.Equal("", query.Text);
@@ -186,6 +189,24 @@ namespace LORLENO.Public.Tests
             Assert.Equal("02", t.Rows[0]["sricode"]);
             t.Rows[0]["code"] = "020001";
             Assert.Equal("25.0000", pickWith(new PriceEdit("2"), "price", ""));
+
+            // a click on another cell of the row posts the open editor and opens that cell's editor
+            GridColumn store = new GridColumn(), goods = new GridColumn();
+            store.FieldName = "sriname";
+            store.Visible = true;
+            store.ColumnEdit = new StoreEdit();
+            goods.FieldName = "code";
+            goods.Visible = true;
+            goods.ColumnEdit = new GoodsEdit();
+            view.Columns.Clear();
+            view.Columns.AddRange(new[] { store, goods });
+            view.FocusedColumn = store;
+            view.ShowEditor();
+            view.ActiveEditor.Text = "总仓";
+            typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(Find<DataGridView>(gc), new object[] { new DataGridViewCellEventArgs(1, 0) });
+            Assert.Equal("总仓", t.Rows[0]["sriname"]);
+            Assert.Equal("inplace_code", view.ActiveEditor.Name);
         }
 
         [Fact]
@@ -200,7 +221,20 @@ namespace LORLENO.Public.Tests
             p.Query("2", "01010001");
             Assert.StartsWith("预设售价１=0.5000,预设售价２=0.0000,预设售价３=0.0000,最新售价=0.5500,最低售价=0.4000", shown());
             p.Query("3", "01010001");
-            Assert.StartsWith("平均成本价=0.3000,预设进价１=0.2000,预设售价１=0.5000,=", shown());
+            Assert.StartsWith("平均成本价=0.2000,预设进价１=0.2000,预设售价１=0.5000,=", shown());
+            p.Query("3", "020001");
+            Assert.StartsWith("平均成本价=15.0000,", shown());
+            Assert.True(SQL.SQLExec("insert into tradebill (trbcode, trbtype, trbdate, trbdept, trbstate) values ('0320260104001', '03', '2026-01-04', 'S001', '正常');"
+                + "insert into goodsitem values ('0320260104001', '01020001', '01', 100, 0.1), ('0320260104001', '01020001', '01', 300, 0.2)").Ret);
+            try
+            {
+                p.Query("3", "01020001");
+                Assert.StartsWith("平均成本价=0.1750,", shown());
+            }
+            finally
+            {
+                SQL.SQLExec("delete from goodsitem where gsibill = '0320260104001'; delete from tradebill where trbcode = '0320260104001'");
+            }
             Assert.Equal("价格标志错误", Ui.Message(() => p.Query("9", "01010001")));
         }
     }

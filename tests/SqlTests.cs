@@ -26,8 +26,7 @@ namespace LORLENO.Public.Tests
             try
             {
                 string shown = Ui.Message(() => Assert.False(SQL.Open(Book.Name)));
-                Assert.StartsWith("连接数据库失败，", shown);
-                Assert.Contains("Login failed for user 'lrtest'", shown);
+                Assert.Equal("连接数据库失败，Login failed for user 'lrtest'.", shown);
             }
             finally
             {
@@ -63,7 +62,7 @@ namespace LORLENO.Public.Tests
 
             Result bad = SQL.SQLExec("update nosuchtable set a = 1");
             Assert.False(bad.Ret);
-            Assert.Contains("no such table: nosuchtable", bad.Message);
+            Assert.Equal("no such table: nosuchtable", bad.Message);
             Assert.False(SQL.SQLQuery("select * from nosuchtable", ref dt).Ret);
             Assert.Equal("", SQL.SQLValue("select * from nosuchtable"));
         }
@@ -90,7 +89,7 @@ namespace LORLENO.Public.Tests
             Assert.Equal("04010001", Local.GetCode("0401"));
             Result missing = SQL.SQLProc("sp_nosuch", new ProcParam("@code", SqlDbType.VarChar, "01"));
             Assert.False(missing.Ret);
-            Assert.Contains("sp_nosuch", missing.Message);
+            Assert.Equal("Could not find stored procedure 'sp_nosuch'.", missing.Message);
             Assert.Equal("总仓", SQL.SQLValue("select sriname from storeinfo where sricode = '01'"));
         }
     }
