@@ -134,17 +134,59 @@ namespace LORLENO.Public.Tests
                 .Select(r => r.Cells[0].Value + " " + r.Cells[1].FormattedValue).OrderBy(s => s));
 
             Assert.Equal("打开窗体失败", Ui.Message(() => query.PerformClick(query.Properties.Buttons[1])));
+
+            // a class code is text: letters in it list that class's goods
+            Assert.True(SQL.SQLExec("insert into classinfo values ('A1', '工具', ''); insert into goodsinfo (gdicode, gdiname, gdiclass) values ('A10001', '扳手', 'A1')").Ret);
+            try
+            {
+                g = new Goods(false);
+                host.Controls.Add(g);
+                tl = Find<TreeList>(g);
+                Assert.Null(Ui.Message(() => tl.FocusedNode = tl.FindNodeByFieldValue("clicode", "A1"), false));
+                Assert.Equal("A10001", ((DataRowView)((GridView)g.gc.MainView).GetRow(0))["gdicode"]);
+            }
+            finally
+            {
+                SQL.SQLExec("delete from goodsinfo where gdicode = 'A10001'; delete from classinfo where clicode = 'A1'");
+            }
+        }
+
+        [Fact]
+        public void SearchBoxesFilterByTypeAndKeepTheText()
+        {
+            Customer c = new Customer();
+            host.Controls.Add(c);
+            ButtonEdit query = Find<ButtonEdit>(c);
+            query.Text = "ZJ";
+            Assert.Equal(1, ((GridView)c.gc.MainView).RowCount);
+
+            Department d = new Department();
+            host.Controls.Add(d);
+            query = Find<ButtonEdit>(d);
+            GridView view = (GridView)Find<GridControl>(d).MainView;
+            query.Text = "HD";
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(query, new object[] { EventArgs.Empty });
+            Assert.Equal("HD", query.Text);
+            Assert.Equal(1, view.RowCount);
+            query.PerformClick(query.Properties.Buttons[0]);
+            Assert.Equal("", query.Text);
+            Assert.Equal(4, view.RowCount);
         }
 
         [Fact]
         public void ComboxEditTakesOneOrTwoColumns()
         {
             ComboxEdit c = new ComboxEdit();
+            c.Value = "01";
+            Assert.Equal("", c.Value);
             c.SetValue("select sriname from storeinfo order by sricode");
             Assert.Equal("总仓", c.Text);
             Assert.Equal("", c.Value);
             c.SetValue("select sricode,sriname from storeinfo order by sricode");
             c.SelectIndex = 1;
+            Assert.Equal("02 门店仓", c.Value + " " + c.Text);
+            c.SelectIndex = 0;
+            c.Value = "02";
             Assert.Equal("02 门店仓", c.Value + " " + c.Text);
             Assert.Contains("no such table", Ui.Message(() => c.SetValue("select * from nosuchtable")));
             Assert.Equal("门店仓", c.Text);
@@ -202,6 +244,9 @@ namespace LORLENO.Public.Tests
             view.Columns.AddRange(new[] { store, goods });
             view.FocusedColumn = store;
             view.ShowEditor();
+            ((PopupContainerEdit)view.ActiveEditor).ShowPopup();
+            ((PopupContainerEdit)view.ActiveEditor).ClosePopup();
+            Assert.Equal("门店仓", t.Rows[0]["sriname"]);
             view.ActiveEditor.Text = "总仓";
             typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(Find<DataGridView>(gc), new object[] { new DataGridViewCellEventArgs(1, 0) });

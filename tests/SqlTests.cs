@@ -87,6 +87,11 @@ namespace LORLENO.Public.Tests
             Assert.Equal(long.Parse(first) + 1, long.Parse(second));
             Assert.Equal("01010003", Local.GetCode("0101"));
             Assert.Equal("04010001", Local.GetCode("0401"));
+            // a procedure that leaves @errmsg unset and gives a number back
+            Assert.True(SQL.SQLExec("create or alter procedure sp_lrtest_count @n int output as select count(*) as n from storeinfo").Ret);
+            Result count = SQL.SQLProc("sp_lrtest_count", new ProcParam("@n", SqlDbType.Int, ParameterDirection.Output, 0));
+            Assert.True(count.Ret, count.Message);
+            Assert.Equal(2, count.Value);
             Result missing = SQL.SQLProc("sp_nosuch", new ProcParam("@code", SqlDbType.VarChar, "01"));
             Assert.False(missing.Ret);
             Assert.Equal("Could not find stored procedure 'sp_nosuch'.", missing.Message);

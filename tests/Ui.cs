@@ -13,8 +13,8 @@ namespace LORLENO.Public.Tests
     {
         /// <summary>Runs show (which opens a modal form); a timer hands the first open form that
         /// matches to handle, which must close it. A modal form that never matches is closed after
-        /// ten seconds, so the run goes on.</summary>
-        public static void Modal(Func<Form, bool> match, Action<Form> handle, Action show)
+        /// ten seconds, so the run goes on. Unless required is false, the form must have shown.</summary>
+        public static void Modal(Func<Form, bool> match, Action<Form> handle, Action show, bool required = true)
         {
             Exception error = null;
             bool seen = false;
@@ -44,14 +44,15 @@ namespace LORLENO.Public.Tests
             timer.Start();
             show();
             timer.Dispose();
-            Assert.True(seen, "the dialog was not shown");
+            Assert.True(seen || !required, "the dialog was not shown");
             if (error != null)
                 throw error;
         }
 
         /// <summary>Runs show, closes the message box it opens (an XtraMessageBox, or mono's own
-        /// MessageBox, whose text is its first private string field) and returns the box's text.</summary>
-        public static string Message(Action show)
+        /// MessageBox, whose text is its first private string field) and returns the box's text (null
+        /// when none showed and required is false).</summary>
+        public static string Message(Action show, bool required = true)
         {
             string text = null;
             Modal(f => f.Name == "XtraMessageBoxForm" || f.GetType().Name == "MessageBoxForm", f =>
@@ -60,7 +61,7 @@ namespace LORLENO.Public.Tests
                 text = label != null ? label.Text : f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
                     .Where(fi => fi.FieldType == typeof(string)).Select(fi => (string)fi.GetValue(f)).First();
                 f.Close();
-            }, show);
+            }, show, required);
             return text;
         }
     }

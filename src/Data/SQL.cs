@@ -555,14 +555,15 @@ namespace LORLENO.Public.Data
                         }
                         else if (cmd.Parameters[i].ParameterName == "@errmsg")
                         {
-                            ErrMsg = (string)cmd.Parameters[i].Value;
+                            // A procedure that leaves @errmsg unset gives DBNull, which reads as "".
+                            ErrMsg = cmd.Parameters[i].Value.ToString();
                         }
                         else
                         {
                             // Every output parameter other than the two built-in ones writes here,
-                            // so when there are several, the last one in the collection wins, and
-                            // it must hold a string.
-                            objValue = (string)cmd.Parameters[i].Value;
+                            // so when there are several, the last one in the collection wins; the
+                            // value keeps its database type (DBNull when it was not set).
+                            objValue = cmd.Parameters[i].Value;
                         }
                     }
                 }

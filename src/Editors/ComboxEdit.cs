@@ -36,9 +36,9 @@ namespace LORLENO.Public.Editors
             }
             set
             {
-                // Appends to the value list instead of replacing the current value; throws if
-                // values is still null, as before Clear or SetValue runs.
-                values.Add(value);
+                // Selects the entry with this value; with no list loaded, or no such value, nothing
+                // is selected.
+                cmb.SelectedIndex = values == null ? -1 : values.IndexOf(value);
             }
         }
 

@@ -29,8 +29,9 @@ namespace LORLENO.Public.Editors
         {
             if (this.PopupControl.OwnerEdit.Parent is DevExpress.XtraGrid.GridControl)
             {
-                // Tag carries the chosen store code; when it is empty, the row is left as it was.
-                if (this.PopupControl.OwnerEdit.Tag.ToString().Length > 0)
+                // Tag carries the chosen store code; when it is empty or unset (closed without a
+                // pick), the row is left as it was.
+                if (System.Convert.ToString(this.PopupControl.OwnerEdit.Tag).Length > 0)
                 {
                     DevExpress.XtraGrid.GridControl gc = (DevExpress.XtraGrid.GridControl)this.PopupControl.OwnerEdit.Parent;
                     ((DevExpress.XtraGrid.Views.Grid.GridView)gc.FocusedView).SetFocusedRowCellValue("sricode", this.PopupControl.OwnerEdit.Tag.ToString());

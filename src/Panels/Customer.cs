@@ -61,16 +61,16 @@ namespace LORLENO.Public.Panels
 						 + "left join (select mnidept,sum(case sbidirect when 'D' then mnidebit-mnicredit else 0 end) as dpirecv,"
 						 + "sum(case sbidirect when 'C' then mnicredit-mnidebit else 0 end) as dpisend from vnormalbill,moneyitem,subjectinfo "
 						 + "where trbcode = mnibill and mnisubject = sbicode and (mnisubject = '0201' or mnisubject = '0104') group by mnidept) a on dpicode = a.mnidept "
-						 + "where dpitype = '2' or dpitype = '3'";
+						 + "where (dpitype = '2' or dpitype = '3')";
 			// An empty box adds no filter, so every customer of type 2 or 3 is listed.
 			if (edtQuery.Text.Length > 0)
 			{
 				// Single quotes are doubled so text such as O'Brien stays inside the quoted LIKE
 				// pattern.
 				String q = edtQuery.Text.Replace("'", "''");
-				// The OR group sits in parentheses because the base WHERE already holds an OR;
-				// without them the filter would bind only to dpitype = '3'. The spell column is
-				// matched against the upper-cased text.
+				// The OR group and the base WHERE's OR each sit in parentheses; without them the
+				// filter would bind only to dpitype = '3'. The spell column is matched against the
+				// upper-cased text.
 				sql += " and (dpicode like '%" + q + "%' or dpiname like '%" + q + "%' or dpispell like '%" + q.ToUpper() + "%' or dpiman like '%" + q + "%' or dpitel like '%" + q + "%' or dpimobile like '%" + q + "%' or dpifax like '%" + q + "%' or dpiemail like '%" + q + "%' or dpiweb like '%" + q + "%' or dpiqq like '%" + q + "%' or dpimsn like '%" + q + "%' or dpiww like '%" + q + "%' or dpiskype like '%" + q + "%' or dpiaddr like '%" + q + "%' or dpimemo like '%" + q + "%')";
 			}
 			sql += " order by dpicode";

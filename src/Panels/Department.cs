@@ -101,10 +101,12 @@ namespace LORLENO.Public.Panels
             }
         }
 
-        private void edtQuery_Properties_Click(object sender, EventArgs e)
+        private void edtQuery_Properties_Click(object sender, ButtonPressedEventArgs e)
         {
-            // Clearing the text raises TextChanged, which reloads the unfiltered list.
-            this.edtQuery.Text = "";
+            // The Delete button clears the text, which raises TextChanged and reloads the
+            // unfiltered list; a click in the text only places the caret.
+            if (e.Button.Kind == ButtonPredefines.Delete)
+                this.edtQuery.Text = "";
         }
 
         private void edtQuery_TextChanged(object sender, EventArgs e)
@@ -205,7 +207,7 @@ namespace LORLENO.Public.Panels
                 new EditorButton((ButtonPredefines) 7),
                 new EditorButton(ButtonPredefines.Glyph, "", -1, true, true, true, (ImageLocation) 2, (Image) resources.GetObject("edtQuery.Properties.Buttons"), new KeyShortcut(Keys.None), serializableAppearanceObject1, "", null, null, true) });
             this.edtQuery.Properties.NullValuePrompt = "请输入查询条件";
-            this.edtQuery.Properties.Click += new EventHandler(this.edtQuery_Properties_Click);
+            this.edtQuery.Properties.ButtonClick += new ButtonPressedEventHandler(this.edtQuery_Properties_Click);
             this.edtQuery.Size = new Size(400, 22);
             this.edtQuery.TabIndex = 5;
             this.edtQuery.KeyDown += new KeyEventHandler(this.edtQuery_KeyDown);

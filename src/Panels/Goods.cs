@@ -535,7 +535,7 @@ namespace LORLENO.Public.Panels
 			// The recursive CTE collects every descendant category of the focused node. A product
 			// matches if its class is the focused category itself or any descendant. Stock is
 			// summed over all warehouses, and a product with no stock rows shows 0.
-			strTmp = "with t as (select * from classinfo where cliparent = '" + tl.FocusedNode.GetValue("clicode").ToString() + "' union all select classinfo.* from t inner join classinfo on t.clicode = classinfo.cliparent) select *,isnull(stlnum, 0) as stlnum from goodsinfo left join (select stlgoods,sum(stlnum) as stlnum from vstocklist group by stlgoods) a on gdicode = a.stlgoods where (gdiclass in (select clicode from t) or gdiclass = " + tl.FocusedNode.GetValue("clicode").ToString() + ")";
+			strTmp = "with t as (select * from classinfo where cliparent = '" + tl.FocusedNode.GetValue("clicode").ToString() + "' union all select classinfo.* from t inner join classinfo on t.clicode = classinfo.cliparent) select goodsinfo.*,isnull(stlnum, 0) as stlnum from goodsinfo left join (select stlgoods,sum(stlnum) as stlnum from vstocklist group by stlgoods) a on gdicode = a.stlgoods where (gdiclass in (select clicode from t) or gdiclass = '" + tl.FocusedNode.GetValue("clicode").ToString() + "')";
 			strSql = strTmp;
 
             if (edtQuery.Text.Length > 0)
