@@ -127,6 +127,7 @@ namespace LORLENO.Public.Common
             int index = Global.tc.SelectedTabPageIndex;
 
             Global.tc.TabPages.Remove(Global.tc.TabPages[index]);
+            tb.Dispose();
 
 			if(index > 0)
 				Global.tc.SelectedTabPageIndex = index - 1;

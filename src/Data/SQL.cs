@@ -86,6 +86,9 @@ namespace LORLENO.Public.Data
                     // the password or server name would break the connection string.
                     sConnect = "Data Source=" + DataSource + ";Initial Catalog=" + cata + ";User ID=" + UserID + ";Password=" + Password;
                 }
+                //释放上一次打开的连接
+                if (conn != null)
+                    conn.Dispose();
                 conn = new SqlConnection(sConnect);
                 //创建SQL命令
                 cmd = new SqlCommand();

@@ -316,12 +316,14 @@ namespace LORLENO.Public.Editors
         /// A new panel is built on every popup request, so the list reflects current data each
         /// time. For example, Branch queries the database in its constructor. Fields with no branch
         /// here, such as None, Plan, RecvOrder and SendOrder, keep whatever PopupControl was set
-        /// before.
+        /// before; a replaced one is disposed.
         /// </summary>
         private void Edit_QueryPopUp(object sender, System.ComponentModel.CancelEventArgs e)
         {
             if (DesignMode)
                 return;
+
+            DevExpress.XtraEditors.PopupContainerControl old = Edit.Properties.PopupControl;
 
             if (field == Fields.Goods)
             {
@@ -383,6 +385,9 @@ namespace LORLENO.Public.Editors
                 Panels.Bill pBill = new Panels.Bill();
                 Edit.Properties.PopupControl = pBill.pcc;
             }
+
+            if (old != null && old != Edit.Properties.PopupControl)
+                old.Dispose();
         }
 
         private void Edit_TextChanged(object sender, EventArgs e)

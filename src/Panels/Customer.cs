@@ -141,8 +141,10 @@ namespace LORLENO.Public.Panels
 					// row; the list is reloaded once at the end.
 					while (f.ShowDialog() == DialogResult.Retry)
 					{
+						f.Dispose();
 						f = (LORLENO.Public.Forms.BaseDiaglog)Activator.CreateInstance(display, new object[] { bool.TrueString });
 					}
+					f.Dispose();
 					Query();
 				}
 				catch

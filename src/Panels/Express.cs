@@ -421,7 +421,11 @@ namespace LORLENO.Public.Panels
                     // Retry makes the form open again with a fresh instance, so several companies
                     // can be added in a row. Any other result ends the loop.
                     while (dlg.ShowDialog() == DialogResult.Retry)
+                    {
+                        dlg.Dispose();
                         dlg = (Forms.BaseDiaglog)Activator.CreateInstance(ty, new object[] { Boolean.TrueString });
+                    }
+                    dlg.Dispose();
                     // The list is reloaded once after the form closes, so newly added companies
                     // appear under the current filter.
                     Query();

@@ -660,8 +660,10 @@ namespace LORLENO.Public.Panels
 					// A Retry result reopens a new add dialog, so several products can be entered
 					// one after another. The list is refreshed once the last dialog closes.
 					while (d.ShowDialog() == System.Windows.Forms.DialogResult.Retry) {
+						d.Dispose();
 						d = (LORLENO.Public.Forms.BaseDiaglog)Activator.CreateInstance(t, new object[] {tl.FocusedNode.GetValue("clicode").ToString(),tl.FocusedNode.GetValue("cliname").ToString(), true});
 					}
+					d.Dispose();
 						
 					Query();
 				} catch {

@@ -411,8 +411,10 @@ namespace LORLENO.Public.Panels
                     BaseDiaglog bd = (BaseDiaglog)Activator.CreateInstance(type, new object[] { bool.TrueString });
                     while (bd.ShowDialog() == DialogResult.Retry)
                     {
+                        bd.Dispose();
                         bd = (BaseDiaglog)Activator.CreateInstance(type, new object[] { bool.TrueString });
                     }
+                    bd.Dispose();
                     Query();
                 }
                 catch

@@ -160,6 +160,7 @@ namespace LORLENO.Public.Reports
             designer.FileName = sFile;
             designer.OpenReport(report);
             designer.ShowDialog();
+            designer.Dispose();
         }
 
         /// <summary>
@@ -210,6 +211,7 @@ namespace LORLENO.Public.Reports
 
             report.RequestParameters = false;
             report.Print();
+            report.Dispose();
         }
 
         /// <summary>

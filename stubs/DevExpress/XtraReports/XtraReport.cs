@@ -82,7 +82,7 @@ namespace DevExpress.XtraReports.UI
         public readonly List<string> Texts = new List<string>();
     }
 
-    public class XtraReport
+    public class XtraReport : System.ComponentModel.Component
     {
         static readonly Font font = new Font(FontFamily.GenericSansSerif, 9.75f);
         internal string Name = "";
