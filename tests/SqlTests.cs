@@ -77,6 +77,9 @@ namespace LORLENO.Public.Tests
             Assert.Equal(new[] { "0101", "0102" }, dt.Rows.Cast<DataRow>().Select(r => (string)r["clicode"]));
             Assert.True(SQL.SQLQuery(Local.GetSubject("04") + " order by sbicode", ref dt).Ret);
             Assert.Equal(new[] { "0402", "040206" }, dt.Rows.Cast<DataRow>().Select(r => (string)r["sbicode"]));
+            // a code is text, letters and all
+            Assert.True(SQL.SQLQuery(Local.GetClass("A1"), ref dt).Ret);
+            Assert.True(SQL.SQLQuery(Local.GetSubject("A1"), ref dt).Ret);
         }
 
         [Fact]

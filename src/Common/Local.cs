@@ -210,9 +210,9 @@ namespace LORLENO.Public.Common
             if (sParent.Length == 0)
                 return "";
 
-            string sSQL = "with t as (select * from classinfo where cliparent = " +
+            string sSQL = "with t as (select * from classinfo where cliparent = '" +
                             sParent +
-                            " union all select classinfo.* from t inner join classinfo on t.clicode = classinfo.cliparent) select * from t";
+                            "' union all select classinfo.* from t inner join classinfo on t.clicode = classinfo.cliparent) select * from t";
             return sSQL;
         }
 
@@ -224,9 +224,9 @@ namespace LORLENO.Public.Common
             if (sParent.Length == 0)
                 return "";
 
-            string sSQL = "with t as (select * from subjectinfo where sbiparent = " +
+            string sSQL = "with t as (select * from subjectinfo where sbiparent = '" +
                             sParent +
-                            " union all select subjectinfo.* from t inner join subjectinfo on t.sbicode = subjectinfo.sbiparent) select * from t";
+                            "' union all select subjectinfo.* from t inner join subjectinfo on t.sbicode = subjectinfo.sbiparent) select * from t";
             return sSQL;
         }
 
