@@ -101,7 +101,7 @@ namespace LORLENO.Public.Panels
             }
         }
 
-        private void edtQuery_Properties_Click(object sender, ButtonPressedEventArgs e)
+        private void edtQuery_Properties_ButtonClick(object sender, ButtonPressedEventArgs e)
         {
             // The Delete button clears the text, which raises TextChanged and reloads the
             // unfiltered list; a click in the text only places the caret.
@@ -207,7 +207,7 @@ namespace LORLENO.Public.Panels
                 new EditorButton((ButtonPredefines) 7),
                 new EditorButton(ButtonPredefines.Glyph, "", -1, true, true, true, (ImageLocation) 2, (Image) resources.GetObject("edtQuery.Properties.Buttons"), new KeyShortcut(Keys.None), serializableAppearanceObject1, "", null, null, true) });
             this.edtQuery.Properties.NullValuePrompt = "请输入查询条件";
-            this.edtQuery.Properties.ButtonClick += new ButtonPressedEventHandler(this.edtQuery_Properties_Click);
+            this.edtQuery.Properties.ButtonClick += new ButtonPressedEventHandler(this.edtQuery_Properties_ButtonClick);
             this.edtQuery.Size = new Size(400, 22);
             this.edtQuery.TabIndex = 5;
             this.edtQuery.KeyDown += new KeyEventHandler(this.edtQuery_KeyDown);
