@@ -8,14 +8,11 @@ namespace LORLENO.Public.Localizer {
   /// cultures fall back to the base.
   /// </summary>
   public class XtraEditors : DevExpress.XtraEditors.Controls.Localizer {
-      private const StringId YesButtonText = (StringId)61;
-      private const StringId NoButtonText = (StringId)62;
-
       public override string GetLocalizedString(StringId id) {
           if(Thread.CurrentThread.CurrentUICulture.LCID==2052) {
               switch(id) {
-                  case YesButtonText: return "是(&Y)";
-                  case NoButtonText: return "否(&N)";
+                  case StringId.XtraMessageBoxYesButtonText: return "是(&Y)";
+                  case StringId.XtraMessageBoxNoButtonText: return "否(&N)";
               }
            }
            return base.GetLocalizedString(id);

@@ -141,7 +141,7 @@ namespace DevExpress.XtraEditors.Controls
 
     public delegate void CloseUpEventHandler(object sender, CloseUpEventArgs e);
 
-    /// <summary>Ids of the editors' texts. 61 and 62 are the message box's Yes and No captions.</summary>
+    /// <summary>Ids of the editors' texts: the message box's button captions.</summary>
     public enum StringId
     {
         XtraMessageBoxOkButtonText = 60,
