@@ -238,55 +238,55 @@ namespace LORLENO.Public.Common
             Type ct = null;
             Control ctrl;
 
-            if (type == "01")//代客订货
+            if (type == Global.FLG_BILL_TYPE_JHDD)//代客订货
                 ct = Type.GetType("LORLENO.Goods.OrderRecv, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "02")//订货
+            else if (type == Global.FLG_BILL_TYPE_XSDD)//订货
                 ct = Type.GetType("LORLENO.Goods.OrderSend, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "03")//代客进货
+            else if (type == Global.FLG_BILL_TYPE_JHRK)//代客进货
                 ct = Type.GetType("LORLENO.Goods.GoodsRecv, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "04")//进货
+            else if (type == Global.FLG_BILL_TYPE_XSCK)//进货
                 ct = Type.GetType("LORLENO.Goods.GoodsSend, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "05")//付款单
+            else if (type == Global.FLG_BILL_TYPE_SKD)//付款单
                 ct = Type.GetType("LORLENO.Money.MoneySend, LORLENO.Money, Version=1.0.0.0");
-            else if (type == "06")//收款单
+            else if (type == Global.FLG_BILL_TYPE_FKD)//收款单
                 ct = Type.GetType("LORLENO.Money.MoneyRecv, LORLENO.Money, Version=1.0.0.0");
-            else if (type == "07")//代客退货
+            else if (type == Global.FLG_BILL_TYPE_JHTH)//代客退货
                 ct = Type.GetType("LORLENO.Goods.RejectRecv, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "08")//退货
+            else if (type == Global.FLG_BILL_TYPE_XSTH)//退货
                 ct = Type.GetType("LORLENO.Goods.RejectSend, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "09")//代客换货
+            else if (type == Global.FLG_BILL_TYPE_JHHH)//代客换货
                 ct = Type.GetType("LORLENO.Goods.ExchRecv, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "10")//换货
+            else if (type == Global.FLG_BILL_TYPE_XSHH)//换货
                 ct = Type.GetType("LORLENO.Goods.ExchSend, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "11")//商品报损单
+            else if (type == Global.FLG_BILL_TYPE_BSD)//商品报损单
                 ct = Type.GetType("LORLENO.Goods.GoodsLost, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "12")//商品报溢单
+            else if (type == Global.FLG_BILL_TYPE_BYD)//商品报溢单
                 ct = Type.GetType("LORLENO.Goods.GoodsSpill, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "13")//其他入库
+            else if (type == Global.FLG_BILL_TYPE_QTRK)//其他入库
                 ct = Type.GetType("LORLENO.Goods.OtherRecv, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "14")//其他出库
+            else if (type == Global.FLG_BILL_TYPE_QTCK)//其他出库
                 ct = Type.GetType("LORLENO.Goods.OtherSend, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "15")//仓库调拨单
+            else if (type == Global.FLG_BILL_TYPE_TJDB)//仓库调拨单
                 ct = Type.GetType("LORLENO.Goods.GoodsMove, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "16")//其他收入单
+            else if (type == Global.FLG_BILL_TYPE_QTSR)//其他收入单
                 ct = Type.GetType("LORLENO.Money.OtherIncome, LORLENO.Money, Version=1.0.0.0");
-            else if (type == "17")//直接费用单
+            else if (type == Global.FLG_BILL_TYPE_XJFY)//直接费用单
                 ct = Type.GetType("LORLENO.Money.CashCost, LORLENO.Money, Version=1.0.0.0");
-            else if (type == "18")//其他支出单
+            else if (type == Global.FLG_BILL_TYPE_YBFY)//其他支出单
                 ct = Type.GetType("LORLENO.Money.OtherCost, LORLENO.Money, Version=1.0.0.0");
-            else if (type == "20")//资金调拨单
+            else if (type == Global.FLG_BILL_TYPE_ZZZZ)//资金调拨单
                 ct = Type.GetType("LORLENO.Money.MoneyMove, LORLENO.Money, Version=1.0.0.0");
-            else if (type == "19")//商品盘点单
+            else if (type == Global.FLG_BILL_TYPE_PDD)//商品盘点单
                 ct = Type.GetType("LORLENO.Goods.GoodsCheck, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "21")//商品达成单
+            else if (type == Global.FLG_BILL_TYPE_CBTJ)//商品达成单
                 ct = Type.GetType("LORLENO.Goods.GoodsCost, LORLENO.Goods, Version=1.0.0.0");
-            else if (type == "91")//期初库存
+            else if (type == Global.FLG_BILL_TYPE_QCKC)//期初库存
                 ct = Type.GetType("LORLENO.Info.InitGoods, LORLENO.Info, Version=1.0.0.0");
-            else if (type == "92")//期初往来欠款
+            else if (type == Global.FLG_BILL_TYPE_QCWL)//期初往来欠款
                 ct = Type.GetType("LORLENO.Info.InitDebit, LORLENO.Info, Version=1.0.0.0");
-            else if (type == "93")//期初资金
+            else if (type == Global.FLG_BILL_TYPE_QCXJ)//期初资金
                 ct = Type.GetType("LORLENO.Info.InitCash, LORLENO.Info, Version=1.0.0.0");
-            else if (type == "22")//快递对账单
+            else if (type == Global.FLG_BILL_TYPE_YFD)//快递对账单
                 ct = Type.GetType("LORLENO.Money.ExpressCost, LORLENO.Money, Version=1.0.0.0");
 
             try
@@ -308,15 +308,15 @@ namespace LORLENO.Public.Common
             Type ct = null;
             Control ctrl;
 
-            if (type == "ML")//资金日记账
+            if (type == Global.FLG_BILL_MONEYLOG)//资金日记账
                 ct = Type.GetType("LORLENO.Query.MoneyLogQry, LORLENO.Query, Version=1.0.0.0");
-            else if (type == "GL")//库存变化表
+            else if (type == Global.FLG_BILL_GOODSLOG)//库存变化表
                 ct = Type.GetType("LORLENO.Query.GoodsLogQry, LORLENO.Query, Version=1.0.0.0");
-            else if (type == "DL")//往来账
+            else if (type == Global.FLG_BILL_DEBTLOG)//往来账
                 ct = Type.GetType("LORLENO.Query.DeptDebtDetail, LORLENO.Query, Version=1.0.0.0");
-            else if (type == "RL")//商品进货明细表
+            else if (type == Global.FLG_BILL_RECVLOG)//商品进货明细表
                 ct = Type.GetType("LORLENO.Query.GoodsRecvDetail, LORLENO.Query, Version=1.0.0.0");
-            else if (type == "SL")//商品销售明细表
+            else if (type == Global.FLG_BILL_SENDLOG)//商品销售明细表
                 ct = Type.GetType("LORLENO.Query.GoodsSendDetail, LORLENO.Query, Version=1.0.0.0");
 
             try

@@ -37,11 +37,11 @@ namespace LORLENO.Public.Panels
 			// e.g. A'B becomes A''B.
 			string safeCode = code.Replace("'", "''");
             
-			// Flag "1" selects purchase prices, "2" sale prices and "3" write-off prices; any
-			// other flag warns and leaves the grid as it was.
+			// FLG_PRICE_BUY ("1") selects purchase prices, FLG_PRICE_SELL ("2") sale prices and
+			// FLG_PRICE_COST ("3") write-off prices; any other flag warns and leaves the grid as it was.
 			switch (flag)
 			{
-				case "1":
+				case Global.FLG_PRICE_BUY:
 					#region 进价
 					strSQL = "select gdibuyprice1 as price1,gdibuyprice2 as price2,gdibuyprice3 as price3,gdirecvprice as price4,gdimaxprice as price5 from goodsinfo where gdicode = '" + safeCode + "'";
 					price1.Properties.Caption = "预设进价１";
@@ -51,7 +51,7 @@ namespace LORLENO.Public.Panels
 					price5.Properties.Caption = "最高进价";
 					#endregion
 					break;
-				case "2":
+				case Global.FLG_PRICE_SELL:
 					#region 售价
 					strSQL = "select gdisellprice1 as price1,gdisellprice2 as price2,gdisellprice3 as price3,gdisendprice as price4,gdiminprice as price5 from goodsinfo where gdicode = '" + safeCode + "'";
 					price1.Properties.Caption = "预设售价１";
@@ -61,7 +61,7 @@ namespace LORLENO.Public.Panels
 					price5.Properties.Caption = "最低售价";
 					#endregion
 					break;
-				case "3":
+				case Global.FLG_PRICE_COST:
 					#region 报损价
 					// This query returns only three columns, so the fourth and fifth rows get
 					// blank captions.
