@@ -108,7 +108,6 @@ namespace LORLENO.Public.Editors
         {
             // Allocates a fresh list, so values is only non-null after Clear or a SetValue call.
             values = new List<string>();
-            values.Clear();
             cmb.Properties.Items.Clear();
             cmb.Text = "";
         }

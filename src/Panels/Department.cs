@@ -54,8 +54,7 @@ namespace LORLENO.Public.Panels
                 string filter = this.edtQuery.Text.Replace("'", "''");
                 // This where filters the joined rows by code, name or dpispell. dpispell is
                 // matched against the upper-cased text.
-                object[] objArray1 = new object[] { strSQL, " where (dpicode like '%", filter, "%' or dpiname like '%", filter, "%' or dpispell like '%", filter.ToUpper(), "%')" };
-                strSQL = string.Concat(objArray1);
+                strSQL = strSQL + " where (dpicode like '%" + filter + "%' or dpiname like '%" + filter + "%' or dpispell like '%" + filter.ToUpper() + "%')";
             }
             strSQL = strSQL + " order by dpicode";
             LORLENO.Public.Common.Result result = SQL.SQLQuery(strSQL, ref this.ds);

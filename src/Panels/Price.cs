@@ -118,7 +118,7 @@ namespace LORLENO.Public.Panels
 			if (gc.FocusedRow != null)
 			{
                 // The copied text is the N4 display text, so 12.5 arrives as "12.5000".
-                pcc.OwnerEdit.Text = gc.GetCellDisplayText(gc.FocusedRow, 0).ToString();
+                pcc.OwnerEdit.Text = gc.GetCellDisplayText(gc.FocusedRow, 0);
             }
 			// The popup closes even when no row is focused.
 			pcc.OwnerEdit.ClosePopup();

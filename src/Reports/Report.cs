@@ -98,7 +98,7 @@ namespace LORLENO.Public.Reports
             if (Global.sAppCode == "aimslite")
             {
                 XRLabel text = new XRLabel();
-                text.LocationF = (PointF)new DevExpress.Utils.PointFloat(0, 0);
+                text.LocationF = new DevExpress.Utils.PointFloat(0, 0);
                 text.SizeF = new SizeF(100, 23);
                 text.Text = "示例进销存 www.stocksoft.example";
                 report.Bands[BandKind.ReportFooter].Controls.Add(text);
@@ -149,7 +149,7 @@ namespace LORLENO.Public.Reports
             if (Global.sAppCode == "aimslite")
             {
                 XRLabel text = new XRLabel();
-                text.LocationF = (PointF)new DevExpress.Utils.PointFloat(0, 0);
+                text.LocationF = new DevExpress.Utils.PointFloat(0, 0);
                 text.SizeF = new SizeF(100, 23);
                 text.Text = "示例进销存 www.stocksoft.example";
                 report.Bands[BandKind.ReportFooter].Controls.Add(text);
@@ -203,7 +203,7 @@ namespace LORLENO.Public.Reports
             if (Global.sAppCode == "aimslite")
             {
                 XRLabel text = new XRLabel();
-                text.LocationF = (PointF)new DevExpress.Utils.PointFloat(0, 0);
+                text.LocationF = new DevExpress.Utils.PointFloat(0, 0);
                 text.SizeF = new SizeF(100, 23);
                 text.Text = "示例进销存 www.stocksoft.example";
                 report.Bands[BandKind.ReportFooter].Controls.Add(text);
