@@ -18,10 +18,10 @@ namespace LORLENO.Public.Common
         [DllImport("imm32.dll")]
         public static extern bool ImmGetOpenStatus( IntPtr himc );
         [DllImport("imm32.dll")]
-        public static extern bool ImmSetOpenStatus( IntPtr himc , bool b );
+        public static extern bool ImmSetOpenStatus( IntPtr himc , bool fOpen );
 
         [DllImport("imm32.dll")]
-        public static extern bool ImmGetConversionStatus( IntPtr himc , ref int lpdw , ref int lpdw2 );
+        public static extern bool ImmGetConversionStatus( IntPtr himc , ref int lpfdwConversion , ref int lpfdwSentence );
 
         [DllImport("imm32.dll")]
         public static extern int ImmSimulateHotKey( IntPtr hwnd , int lngHotkey );

@@ -14,8 +14,8 @@ namespace LORLENO.Public.Editors
     {
         public AccountEdit()
         {
-            Account Panel = new Account(true);
-            this.PopupControl = Panel.pcc;
+            Account pnl = new Account(true);
+            this.PopupControl = pnl.pcc;
             this.AutoHeight = false;
             // Clicking outside the popup does not close it, so the choice is committed only by an
             // explicit close.

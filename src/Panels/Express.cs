@@ -348,7 +348,7 @@ namespace LORLENO.Public.Panels
             // credit to dpirecv, a 'C' subject adds credit minus debit to dpisend. The left join
             // keeps companies with no bills, and isnull turns their balances into 0. Example:
             // debit 500, credit 200 on a 'D' subject gives dpirecv 300.
-            string SQL = "select deptinfo.*,isnull(dpirecv,0) as dpirecv,isnull(dpisend,0) as dpisend from deptinfo left join (select mnidept,sum(case sbidirect when 'D' then mnidebit-mnicredit else 0 end) as dpirecv,sum(case sbidirect when 'C' then mnicredit-mnidebit else 0 end) as dpisend from vnormalbill,moneyitem,subjectinfo where trbcode = mnibill and mnisubject = sbicode and (mnisubject = '0201' or mnisubject = '0104') group by mnidept) a on dpicode = a.mnidept where dpitype = '4'";
+            string sSQL = "select deptinfo.*,isnull(dpirecv,0) as dpirecv,isnull(dpisend,0) as dpisend from deptinfo left join (select mnidept,sum(case sbidirect when 'D' then mnidebit-mnicredit else 0 end) as dpirecv,sum(case sbidirect when 'C' then mnicredit-mnidebit else 0 end) as dpisend from vnormalbill,moneyitem,subjectinfo where trbcode = mnibill and mnisubject = sbicode and (mnisubject = '0201' or mnisubject = '0104') group by mnidept) a on dpicode = a.mnidept where dpitype = '4'";
             if (edtQuery.Text.Length > 0)
             {
                 // Single quotes are doubled so a typed quote stays inside the string literal. The
@@ -356,10 +356,10 @@ namespace LORLENO.Public.Panels
                 string key = edtQuery.Text.Replace("'", "''");
                 // dpispell gets the upper-cased key, so a spelling match works whatever case is
                 // typed. Other columns receive the key as typed.
-                SQL += " and (dpicode like '%" + key + "%' or dpiname like '%" + key + "%' or dpispell like '%" + key.ToUpper() + "%' or dpiman like '%" + key + "%' or dpitel like '%" + key + "%' or dpimobile like '%" + key + "%' or dpifax like '%" + key + "%' or dpiemail like '%" + key + "%' or dpiweb like '%" + key + "%' or dpiqq like '%" + key + "%' or dpimsn like '%" + key + "%' or dpiww like '%" + key + "%' or dpiskype like '%" + key + "%' or dpiaddr like '%" + key + "%' or dpimemo like '%" + key + "%')";
+                sSQL += " and (dpicode like '%" + key + "%' or dpiname like '%" + key + "%' or dpispell like '%" + key.ToUpper() + "%' or dpiman like '%" + key + "%' or dpitel like '%" + key + "%' or dpimobile like '%" + key + "%' or dpifax like '%" + key + "%' or dpiemail like '%" + key + "%' or dpiweb like '%" + key + "%' or dpiqq like '%" + key + "%' or dpimsn like '%" + key + "%' or dpiww like '%" + key + "%' or dpiskype like '%" + key + "%' or dpiaddr like '%" + key + "%' or dpimemo like '%" + key + "%')";
             }
-            SQL += " order by dpicode";
-            Result res = Data.SQL.SQLQuery(SQL, ref ds);
+            sSQL += " order by dpicode";
+            Result res = Data.SQL.SQLQuery(sSQL, ref ds);
             if (!res.Ret)
                 DevExpress.XtraEditors.XtraMessageBox.Show(res.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
             else
@@ -374,8 +374,8 @@ namespace LORLENO.Public.Panels
         public static void GetDefault(ref string code, ref string text)
         {
             //缺省值定位
-            string SQL = "select top 1 dpicode,dpiname from deptinfo where dpitype = '4' order by dpicode";
-            Result res = Data.SQL.SQLValue(SQL, ref code, ref text);
+            string sSQL = "select top 1 dpicode,dpiname from deptinfo where dpitype = '4' order by dpicode";
+            Result res = Data.SQL.SQLValue(sSQL, ref code, ref text);
             if (!res.Ret)
                 DevExpress.XtraEditors.XtraMessageBox.Show(res.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
         }
