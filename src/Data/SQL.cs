@@ -576,7 +576,7 @@ namespace LORLENO.Public.Data
                 Utils.WriteLog("SQP:: RET = " + ret + " ERRMSG = " + ErrMsg);
 
                 // Only a negative return code counts as failure; zero and positive codes succeed
-                // and carry the first user output value back.
+                // and carry the user output value back.
                 if (ret < 0)
                 {
                     return new Result(false, ErrMsg);
